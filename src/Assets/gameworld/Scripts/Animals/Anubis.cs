@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Anubis : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

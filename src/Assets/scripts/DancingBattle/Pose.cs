@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class Pose : ScriptableObject
+{
+    public Sprite inactiveSprite;
+    public Sprite activeSprite;
+}

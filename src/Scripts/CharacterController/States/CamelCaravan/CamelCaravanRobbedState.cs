@@ -1,0 +1,28 @@
+using System.Collections;
+using DG.Tweening;
+using game;
+using Interactable;
+using UnityEngine;
+
+namespace game {
+    public class CamelCaravanRobbedState  : BaseState {
+        private readonly CamelCaravan _camelCaravan;
+
+        public CamelCaravanRobbedState(CamelCaravan camelCaravan) {
+            _camelCaravan = camelCaravan;
+        }
+
+        public override IEnumerator Tick() {
+            yield return _camelCaravan.MoveToPoint(_camelCaravan.CaravanEndpoint, false);
+            _camelCaravan.StateMachine.SetState(new InvisibleDisabledState(_camelCaravan));
+        }
+
+        public override void OnStateEnter() {
+            _camelCaravan.Speed = 4f;
+        }
+
+        public override void OnStateExit() {
+            _camelCaravan.ResetSpeed();
+        }
+    }
+}
