@@ -16,7 +16,8 @@ namespace game
         SPAWN_STUDENT,
         COLLECTABLE,
         SPAWN_VAMPIRE,
-        SPAWN_SKELETON
+        SPAWN_SKELETON,
+        PUMPKIN_COACH
     }
     
     

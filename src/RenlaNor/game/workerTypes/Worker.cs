@@ -58,7 +58,7 @@ namespace game
             get
             {
                 var stateType = CharacterController.StateMachine.CurrentState.GetType();
-                return WorkerType == WorkerTypes.DEFAULT
+                return WorkerType == E_PEOPLE_TYPE.E_WORKER
                        && !CharacterController.HasActiveEffect((typeof(InvisibilityEffect)))
                        && !CharacterController.HasActiveEffect((typeof(ShieldEffect)))
                        && stateType != typeof(HomeIdleState)

@@ -1,0 +1,8 @@
+namespace game
+{
+    public interface IInfect
+    {
+        bool CanBeInfected { get; }
+        void InfectMe();
+    }
+}

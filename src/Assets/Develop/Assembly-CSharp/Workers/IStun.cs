@@ -1,0 +1,10 @@
+using Interactable;
+
+namespace game
+{
+    public interface IStun
+    {
+        bool CanBeStunned { get; }
+        void StunMe(InteractableObject stunPrefab = null);
+    }
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace game
+{
+    /// <summary>The level's info bubble: shown over a position with a title, hidden again.</summary>
+    public class BubbleController : MonoBehaviour
+    {
+        [SerializeField] private GameObject _bubble;
+        [SerializeField] private Text _title;
+
+        public BubbleInfo CurrentInfo { get; private set; }
+
+        public void ShowBubble(BubbleInfo info)
+        {
+            CurrentInfo = info;
+            _bubble.transform.position = info.Position;
+            if (_title != null)
+            {
+                _title.text = info.Title;
+            }
+
+            _bubble.SetActive(true);
+        }
+
+        public void HideBubble()
+        {
+            CurrentInfo = null;
+            _bubble.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace game
+{
+    [Serializable]
+    public class CLevelConfig
+    {
+        public List<WeatherData> WeatherCycles = new List<WeatherData>();
+    }
+}

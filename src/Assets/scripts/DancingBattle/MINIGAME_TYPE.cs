@@ -1,0 +1,7 @@
+namespace game
+{
+    public enum MINIGAME_TYPE
+    {
+        MG_POTIONCRAFT
+    }
+}

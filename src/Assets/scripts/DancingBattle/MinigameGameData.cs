@@ -1,0 +1,13 @@
+namespace game
+{
+    /// <summary>The result of a mini-game.</summary>
+    public class MinigameGameData
+    {
+        public MINIGAME_TYPE Type;
+        public int Score;
+        public float LevelTime;
+        public int Medal;
+        public int Counter1;
+        public bool Win;
+    }
+}

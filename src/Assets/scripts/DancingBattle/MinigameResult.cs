@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace game
+{
+    /// <summary>The panel with a mini-game's result.</summary>
+    public class MinigameResult : MonoBehaviour
+    {
+        [SerializeField] private Text _scoreText;
+        [SerializeField] private GameObject _winImage;
+        [SerializeField] private GameObject _loseImage;
+
+        public MinigameGameData Data { get; private set; }
+
+        public void Show(MinigameGameData data)
+        {
+            Data = data;
+            gameObject.SetActive(true);
+            if (_scoreText != null)
+            {
+                _scoreText.text = data.Score.ToString();
+            }
+
+            _winImage?.SetActive(data.Win);
+            _loseImage?.SetActive(!data.Win);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace game
+{
+    /// <summary>The game's persistent singleton (made by Main.LoadMain) and its services.</summary>
+    public class GameController : MonoBehaviour
+    {
+        public GameControllerConfig Config = new GameControllerConfig();
+
+        [SerializeField] private AwardsConfig _awardsConfig;
+
+        private SoundManager _soundManager;
+        private TextReplaceController _textReplaceController;
+        private AwardsController _awardsController;
+        private CSceneManager _sceneManager;
+
+        public static GameController Instance { get; private set; }
+
+        public Profile Profile { get; } = new Profile();
+        public bool IsCollectorMode => Config.IsCollection;
+
+        /// <summary>The number a level scene's name ends with ("Level12" is 12); 0 elsewhere.</summary>
+        public int CurrentLevelNumber
+        {
+            get
+            {
+                var match = Regex.Match(SceneManager.GetActiveScene().name ?? "", @"(\d+)$");
+                return match.Success ? int.Parse(match.Value) : 0;
+            }
+        }
+
+        private void Awake()
+        {
+            Instance = this;
+        }
+
+        private void OnDestroy()
+        {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
+        }
+
+        public SoundManager GetSoundManager()
+        {
+            if (_soundManager == null)
+            {
+                _soundManager = GetComponent<SoundManager>() ?? gameObject.AddComponent<SoundManager>();
+            }
+
+            return _soundManager;
+        }
+
+        public CSceneManager GetSceneManager()
+        {
+            return _sceneManager ??= new CSceneManager();
+        }
+
+        public TextReplaceController GetTextReplaceController()
+        {
+            return _textReplaceController ??= new TextReplaceController(Config.GetDictionaryName());
+        }
+
+        public AwardsController GetAwardsController()
+        {
+            return _awardsController ??= new AwardsController(_awardsConfig);
+        }
+
+        /// <summary>The system cursor, or the game's own.</summary>
+        public void SetSystemCursor(bool value)
+        {
+            Cursor.SetCursor(value ? null : Config.GameCursor, Vector2.zero, CursorMode.Auto);
+        }
+    }
+}

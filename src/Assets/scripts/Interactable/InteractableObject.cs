@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using game;
+using UnityEngine;
+
+namespace Interactable
+{
+    /// <summary>An object of the level that workers work on: a click pays the current state's price and orders a
+    /// worker of the required type; the worker's work moves the object to its next state.</summary>
+    [RequireComponent(typeof(StateController))]
+    [RequireComponent(typeof(MouseEvents))]
+    public class InteractableObject : MonoBehaviour, IWorkerTarget
+    {
+        private static readonly List<InteractableObject> Registry = new List<InteractableObject>();
+
+        [SerializeField] private E_PEOPLE_TYPE _requiredWorkerType;
+        [SerializeField] private string _tag;
+        [SerializeField] private int _dangerWeight;
+        [SerializeField] private Transform _workPoint;
+        [SerializeField] private Transform _lookAt;
+
+        private Point _roadPoint;
+        private Vector3 _roadPointFrom;
+        private WorkerController _workerController;
+        private ResourceList _paidPrice;
+
+        /// <summary>The objects in the scene, active ones.</summary>
+        public static IEnumerable<InteractableObject> All => Registry.Where(io => io && io.isActiveAndEnabled);
+
+        public StateController StatesApi { get; private set; }
+        public StateData CurrentStateData => StatesApi.CurrentStateData;
+        public MouseEvents MouseEvents { get; private set; }
+        public MainImage MainImage => GetComponentInChildren<MainImage>(true);
+        public E_PEOPLE_TYPE RequiredWorkerType => _requiredWorkerType;
+        public string Tag => _tag;
+        public Vector3 OffsetPoint => _workPoint != null ? _workPoint.position : RoadPoint.Position;
+        public Vector3 LookDirection => _lookAt != null ? _lookAt.position : transform.position;
+
+        public List<Action> HandleInteractionDelegates { get; } = new List<Action>();
+        public List<Action> CancelInteractionDelegates { get; } = new List<Action>();
+        public List<Action<IWorker>> WorkerArrivedDelegates { get; } = new List<Action<IWorker>>();
+        public List<Func<bool>> InteractionAllowedChecks { get; } = new List<Func<bool>>();
+        public List<Action<BubbleInfo>> CollectBubbleInfoDelegates { get; } = new List<Action<BubbleInfo>>();
+
+        /// <summary>The road point nearest to where a worker stands to work on it.</summary>
+        public Point RoadPoint
+        {
+            get
+            {
+                var from = _workPoint != null ? _workPoint.position : transform.position;
+                if (_roadPoint == null || from != _roadPointFrom || !CWaypoints.Instance.Points.Contains(_roadPoint))
+                {
+                    _roadPointFrom = from;
+                    _roadPoint = CWaypoints.Instance != null ? CWaypoints.Instance.GetNearPoint(from) : null;
+                }
+
+                return _roadPoint;
+            }
+        }
+
+        public int DangerWeight
+        {
+            get => _dangerWeight;
+            set
+            {
+                if (_dangerWeight == value)
+                {
+                    return;
+                }
+
+                _dangerWeight = value;
+                CLevelController.Instance?.ChangeDanger();
+            }
+        }
+
+        private WorkerController WorkerController
+        {
+            get
+            {
+                if (_workerController == null)
+                {
+                    _workerController = GetComponent<WorkerController>() ?? gameObject.AddComponent<WorkerController>();
+                }
+
+                return _workerController;
+            }
+        }
+
+        private bool IsBusy => WorkerController.IsWorkTarget || WorkerController.Workers.Count > 0;
+
+        private void Awake()
+        {
+            Registry.Add(this);
+            StatesApi = GetComponent<StateController>();
+            MouseEvents = GetComponent<MouseEvents>();
+            MouseEvents.OnMouseLeftDownInteraction.AddListener(HandleInteraction);
+            MouseEvents.OnMouseEnterInteraction.AddListener(ShowBubble);
+            MouseEvents.OnMouseExitInteraction.AddListener(HideBubble);
+            StatesApi.OnNewCurrentState.AddListener(_ => _paidPrice = null);
+        }
+
+        private void OnDestroy()
+        {
+            Registry.Remove(this);
+        }
+
+        public bool IsInteractionAllowed()
+        {
+            var state = CurrentStateData;
+            return state != null && !state.IsTimeState() && !IsBusy && InteractionAllowedChecks.All(check => check());
+        }
+
+        /// <summary>The click: pays the price and hands the order to the workers.</summary>
+        private void HandleInteraction()
+        {
+            if (!IsInteractionAllowed())
+            {
+                return;
+            }
+
+            var price = CurrentStateData.Price.Resources;
+            if (!CLevelController.Instance.PayPrice(price))
+            {
+                return;
+            }
+
+            _paidPrice = price.Copy();
+            WorkerController.IsWorkTarget = true;
+            foreach (var handle in HandleInteractionDelegates.ToList())
+            {
+                handle();
+            }
+
+            CLevelController.Instance.GetUnitController().AddWorkerTarget(this);
+        }
+
+        /// <summary>Calls the order off: the work stops, the price comes back and the listeners are told.</summary>
+        public void CancelInteraction()
+        {
+            CLevelController.Instance.GetUnitController().RemoveWorkerTarget(this);
+            WorkerController.StopWork();
+            if (_paidPrice != null)
+            {
+                CLevelController.Instance.AddResources(_paidPrice);
+                _paidPrice = null;
+            }
+
+            foreach (var cancel in CancelInteractionDelegates.ToList())
+            {
+                cancel();
+            }
+        }
+
+        public void OnWorkerArrived(IWorker worker)
+        {
+            foreach (var arrived in WorkerArrivedDelegates.ToList())
+            {
+                arrived(worker);
+            }
+
+            WorkerController.WorkerArrived(worker);
+        }
+
+        public void ResetMe()
+        {
+            WorkerController.StopWork();
+            _paidPrice = null;
+            StatesApi.ResetMe();
+        }
+
+        public void ActivateManualTimeState()
+        {
+            StatesApi.StartTimeTransition();
+        }
+
+        public void DisableInteracation()
+        {
+            MouseEvents.IsInteractionDisabled = true;
+        }
+
+        public void EnableInteracation()
+        {
+            MouseEvents.IsInteractionDisabled = false;
+        }
+
+        private void ShowBubble()
+        {
+            var bubble = CLevelController.Instance.Bubble;
+            if (bubble == null || CurrentStateData == null)
+            {
+                return;
+            }
+
+            var info = new BubbleInfo(CurrentStateData.StateName, transform.position, null, null, null, null)
+            {
+                IncomeRes = CurrentStateData.Income.Resources, PriceRes = CurrentStateData.Price.Resources
+            };
+            foreach (var collect in CollectBubbleInfoDelegates.ToList())
+            {
+                collect(info);
+            }
+
+            bubble.ShowBubble(info);
+        }
+
+        private void HideBubble()
+        {
+            CLevelController.Instance.Bubble?.HideBubble();
+        }
+    }
+}

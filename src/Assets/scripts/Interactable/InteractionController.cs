@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Interactable
+{
+    /// <summary>The click on an object (Unity's OnMouseDown), unless its interaction is disabled.</summary>
+    public class InteractionController : MonoBehaviour
+    {
+        public bool IsInteractionDisabled { get; set; }
+        public UnityEvent OnMouseLeftDownInteraction { get; } = new UnityEvent();
+
+        protected virtual bool IsClickAllowed => !IsInteractionDisabled;
+
+        private void OnMouseDown()
+        {
+            if (IsClickAllowed)
+            {
+                OnMouseLeftDownInteraction.Invoke();
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using game;
+using UnityEngine.Events;
+
+namespace Interactable
+{
+    /// <summary>A worker controller that tells when a worker starts and stops working on the quest object.</summary>
+    public class QuestWorkerController : WorkerController
+    {
+        public UnityEvent OnWorkStarted = new UnityEvent();
+        public UnityEvent OnWorkStopped = new UnityEvent();
+
+        protected override void OnWorkerArrived(IWorker worker)
+        {
+            base.OnWorkerArrived(worker);
+            OnWorkStarted.Invoke();
+        }
+
+        protected override void OnWorkEnded()
+        {
+            OnWorkStopped.Invoke();
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace Interactable
+{
+    /// <summary>An object that can be worked RepeatCount times: after each round its states start again, after the
+    /// last one its interaction is disabled until ResetCount.</summary>
+    public class RepeatWorkerController : WorkerController
+    {
+        public int RepeatCount = 1;
+
+        private int _count;
+
+        private void Start()
+        {
+            _count = RepeatCount;
+            Self.StatesApi.OnAllStatesFinished.AddListener(OnRoundFinished);
+        }
+
+        public void ResetCount()
+        {
+            _count = RepeatCount;
+        }
+
+        private void OnRoundFinished()
+        {
+            _count--;
+            if (_count > 0)
+            {
+                Self.StatesApi.ResetMe();
+                return;
+            }
+
+            Self.DisableInteracation();
+        }
+    }
+}

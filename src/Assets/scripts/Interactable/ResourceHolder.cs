@@ -1,0 +1,11 @@
+using System;
+using game;
+
+namespace Interactable
+{
+    [Serializable]
+    public class ResourceHolder
+    {
+        public ResourceList Resources = new ResourceList();
+    }
+}

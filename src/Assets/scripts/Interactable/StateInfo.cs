@@ -1,0 +1,8 @@
+namespace Interactable
+{
+    public class StateInfo
+    {
+        public StateData State;
+        public int StateIndex;
+    }
+}

@@ -1,0 +1,11 @@
+namespace game
+{
+    public enum WeatherTypes
+    {
+        NONE,
+        DAY,
+        MOON,
+        BREAK,
+        DROUGHT
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace game
+{
+    /// <summary>A caravan that crosses the level to its endpoint; robbed, it runs there.</summary>
+    public class CamelCaravan : CharacterController
+    {
+        [SerializeField] private Transform _caravanEndpoint;
+
+        public Point CaravanEndpoint { get; private set; }
+
+        private void Start()
+        {
+            CaravanEndpoint = CWaypoints.Instance.GetNearPoint(_caravanEndpoint.position);
+            StateMachine.SetState(new CamelCaravanState(this));
+        }
+
+        public void SetRobbedState()
+        {
+            StateMachine.SetState(new CamelCaravanRobbedState(this));
+        }
+    }
+}

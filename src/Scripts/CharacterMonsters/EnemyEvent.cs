@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+
+namespace game
+{
+    public class EnemyEvent : UnityEvent<IEnemy>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace game
+{
+    public enum PumpkinHeadAdditionalEffect
+    {
+        NONE,
+        POISON,
+        STUN
+    }
+}

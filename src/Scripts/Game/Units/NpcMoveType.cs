@@ -1,0 +1,9 @@
+namespace game
+{
+    public enum NpcMoveType
+    {
+        IDLE,
+        PING_PONG,
+        CIRCLE
+    }
+}
