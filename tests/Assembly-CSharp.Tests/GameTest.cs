@@ -95,7 +95,7 @@ public abstract class GameTest : IDisposable
         return worker;
     }
 
-    protected static InteractableObject Object(string name, Vector3 position, params StateData[] states)
+    protected static InteractableObject MakeObject(string name, Vector3 position, params StateData[] states)
     {
         var go = new GameObject(name) {transform = {position = position}};
         var io = go.AddComponent<InteractableObject>();

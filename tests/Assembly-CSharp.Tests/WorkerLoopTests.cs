@@ -10,7 +10,7 @@ public class WorkerLoopTests : GameTest
     {
         Level();
         var worker = Worker<Worker>(Vector3.zero);
-        var tree = Object("tree", new Vector3(8f, 0.5f), State("tree", 2f, new ResourceList {{Wood, 5}}),
+        var tree = MakeObject("tree", new Vector3(8f, 0.5f), State("tree", 2f, new ResourceList {{Wood, 5}}),
             State("stump", 10f));
         Play(1.5f);
         Assert.Equal(typeof(HomeIdleState), StateOf(worker.CharacterController));
