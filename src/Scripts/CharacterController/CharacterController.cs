@@ -192,6 +192,8 @@ namespace game
                 StepTowards(position);
                 yield return null;
             }
+
+            transform.position = position;
         }
 
         private void StepTowards(Vector3 position)
