@@ -88,7 +88,7 @@ public abstract class GameTest : IDisposable
 
     protected static T Worker<T>(Vector3 position, E_PEOPLE_TYPE type = E_PEOPLE_TYPE.E_WORKER) where T : AbstractWorker
     {
-        var go = new GameObject(typeof(T).Name, typeof(Animator)) {transform = {position = position}};
+        var go = new GameObject(typeof(T).Name, typeof(Animator), typeof(SphereCollider)) {transform = {position = position}};
         var worker = go.AddComponent<T>();
         worker.WorkerType = type;
         worker.CharacterController.Speed = 4f;
