@@ -141,4 +141,81 @@ public class WorkerLoopTests : GameTest
         Assert.NotEqual(typeof(BlockedState), StateOf(axeman.CharacterController));
         Assert.False(bubble.activeSelf);
     }
+
+    [Fact]
+    public void W16_at_the_level_finish_visible_workers_are_happy()
+    {
+        var level = Level();
+        var walker = Worker<Worker>(new Vector3(8f, 0f));
+        var atHome = Worker<Worker>(Vector3.zero);
+        Play(1.5f);
+
+        level.OnLevelFinished.Invoke();
+
+        Assert.Equal(typeof(HappyAnimationState), StateOf(walker.CharacterController));
+        Assert.Equal(typeof(HomeIdleState), StateOf(atHome.CharacterController));
+    }
+
+    [Fact]
+    public void W17_a_worker_in_the_building_multiplies_each_dropped_bag_and_adds_a_periodic_bonus()
+    {
+        Level();
+        var building = MakeObject("building", new Vector3(4f, 0f), State("building", 1f));
+        var workplace = MakeObject("workplace", new Vector3(6f, 0f), State("work", 20f));
+        var yankeeGo = new GameObject("yankee");
+        yankeeGo.SetActive(false);
+        yankeeGo.transform.SetParent(building.transform);
+        new GameObject("timebar", typeof(CProgressBar)).transform.SetParent(yankeeGo.transform);
+        var yankee = yankeeGo.AddComponent<YankeeBuilding>();
+        yankee.BonusResourceSprite = Wood;
+        yankee.WorkCycleLength = 2f;
+        yankee.BonusCycleLength = 100f;
+        yankee.BonusResourcesCount = 1;
+        Set(yankee, "_workplace", workplace.gameObject.AddComponent<BuildingWorkerController>());
+        Set(yankee, "_buildingIO", building);
+        yankeeGo.SetActive(true);
+        var inside = Worker<Worker>(Vector3.zero);
+        Worker<Worker>(Vector3.zero);
+        var tree = Tree(8f);
+        Play(1.5f);
+
+        Click(workplace);
+        Click(tree);
+        Play(2f);
+        Assert.False(inside.CharacterController.IsVisible);
+        Play(3.5f);
+        Assert.Equal(0, Count(Wood));
+        Play(2.5f);
+        Assert.Equal(8, Count(Wood));
+
+        yankee.BonusCycleLength = 1f;
+        Play(0.5f);
+        Assert.Equal(9, Count(Wood));
+    }
+
+    [Fact]
+    public void W20_a_spawned_worker_stands_on_the_nearest_free_point_with_its_home_and_idle_points()
+    {
+        Level();
+        var prefab = EngineLoop.NewPrefab("worker");
+        prefab.AddComponent<Animator>();
+        prefab.AddComponent<Worker>();
+        var spawnGo = new GameObject("spawn") {transform = {position = new Vector3(6f, 0f)}};
+        spawnGo.SetActive(false);
+        var spawn = spawnGo.AddComponent<WorkerSpawnPoint>();
+        Set(spawn, "_characterToSpawn", prefab);
+        spawnGo.SetActive(true);
+        var road = CWaypoints.Instance;
+        MakeObject("well", road.Points[3].Position, State("well", 1f));
+
+        spawn.Spawn();
+        var worker = Object.FindObjectOfType<Worker>();
+
+        Assert.Equal(road.Points[3], worker.HomePoint);
+        Assert.NotEqual(road.Points[3], worker.StayIdlePoint);
+        Assert.Equal(worker.StayIdlePoint.Position, worker.transform.position);
+        Play(8f);
+        Assert.Equal(typeof(HomeIdleState), StateOf(worker.CharacterController));
+        Assert.Contains(worker, CUnitController.Instance.GetWorkers());
+    }
 }
