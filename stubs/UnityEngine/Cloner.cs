@@ -23,6 +23,7 @@ namespace UnityEngine
                 var copy = (Object) Activator.CreateInstance(original.GetType(), true);
                 CopyFields(original, copy, new Dictionary<object, object>());
                 copy.name = original.name + "(Clone)";
+                if (copy is ScriptableObject) EngineLoop.Send(copy, "Awake");
                 return copy;
             }
 

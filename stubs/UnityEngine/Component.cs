@@ -99,6 +99,7 @@ namespace UnityEngine
         {
             var instance = new T {name = typeof(T).Name};
             Cloner.InitSerializedDefaults(instance);
+            EngineLoop.Send(instance, "Awake");
             return instance;
         }
     }

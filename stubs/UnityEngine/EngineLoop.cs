@@ -112,7 +112,7 @@ namespace UnityEngine
 
         // ---------------- messages ----------------
 
-        internal static object Send(MonoBehaviour target, string message, object[] args = null)
+        internal static object Send(Object target, string message, object[] args = null)
         {
             var method = FindMessage(target.GetType(), message, args?.Length ?? 0);
             if (method == null) return null;

@@ -42,8 +42,13 @@ namespace UnityEngine.UI
 
     public abstract class Graphic : UIBehaviour
     {
+        private Material _material;
+
+        /// <summary>The material the UI draws with when none is set.</summary>
+        public static Material defaultGraphicMaterial { get; } = new Material(Shader.Find("UI/Default"));
+
         public virtual Color color { get; set; } = Color.white;
-        public virtual Material material { get; set; }
+        public virtual Material material { get => _material ?? defaultGraphicMaterial; set => _material = value; }
         public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => (RectTransform) gameObject.AddComponent(typeof(RectTransform));
     }
