@@ -9,11 +9,8 @@ namespace game
         [SerializeField] private GameObject _bubble;
         [SerializeField] private Text _title;
 
-        public BubbleInfo CurrentInfo { get; private set; }
-
         public void ShowBubble(BubbleInfo info)
         {
-            CurrentInfo = info;
             _bubble.transform.position = info.Position;
             if (_title != null)
             {
@@ -25,7 +22,6 @@ namespace game
 
         public void HideBubble()
         {
-            CurrentInfo = null;
             _bubble.SetActive(false);
         }
     }
