@@ -70,6 +70,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
 
+        /// <summary>As in Unity, disabled components of active objects are found too.</summary>
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
         {
             var found = new List<T>();
@@ -79,7 +80,7 @@ namespace UnityEngine
                 if (go is T g) found.Add(g);
                 foreach (var c in go.components)
                 {
-                    if (c is T t && (includeInactive || !(c is Behaviour b && !b.enabled))) found.Add(t);
+                    if (c is T t) found.Add(t);
                 }
             }
 
