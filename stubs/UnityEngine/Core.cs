@@ -7,8 +7,8 @@ namespace UnityEngine
 {
     public class Time
     {
-        public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
+        public static float deltaTime { get; private set; } = 0.02f;
+        public static float unscaledDeltaTime { get; private set; } = 0.02f;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
@@ -31,7 +31,8 @@ namespace UnityEngine
 
         internal static void ResetClock()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
+            time = unscaledTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
+            deltaTime = unscaledDeltaTime = 0.02f;
             timeScale = 1f;
             frameCount = 0;
         }

@@ -215,6 +215,8 @@ namespace UnityEngine
 
     public sealed class Cursor
     {
+        static Cursor() => EngineLoop.ResetHooks += () => texture = null;
+
         /// <summary>The cursor image set last; null is the system cursor.</summary>
         public static Texture2D texture { get; private set; }
 
