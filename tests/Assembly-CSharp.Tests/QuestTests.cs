@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Linq;
+using game;
+using Interactable;
+using UnityEngine;
+using Xunit;
+
+public class QuestTests : GameTest
+{
+    static InteractableObject Obj(params string[] states) =>
+        MakeObject(states[0], Vector3.zero, states.Select(s => State(s, 1f)).ToArray());
+
+    static T New<T>(Transform parent = null, float x = 0f) where T : Component
+    {
+        var c = new GameObject(typeof(T).Name, typeof(T)) {transform = {position = new Vector3(x, 0f)}}.GetComponent<T>();
+        c.transform.SetParent(parent);
+        return c;
+    }
+
+    static List<Sprite> Faces() => Enumerable.Range(1, 6).Select(i => new Sprite {name = "" + i}).ToList();
+
+    [Fact]
+    public void Q1_DucksQuest_moves_on_the_ducks_of_the_called_colour()
+    {
+        var red = Obj("red", "swim");
+        var green = Obj("green", "swim");
+        var quest = New<DucksQuest>();
+        quest.Ducks.AddRange(new[] {red, green});
+
+        quest.Activate("red");
+        Assert.Equal("swim", red.CurrentStateData.StateName);
+        Assert.Equal("green", green.CurrentStateData.StateName);
+    }
+
+    [Fact]
+    public void Q2_LampsQuest_completes_when_the_lamps_show_the_required_colours()
+    {
+        var lamps = new[] {Obj("off", "red", "green"), Obj("off", "red", "green")};
+        var quest = New<LampsQuest>();
+        quest.Lamps.AddRange(lamps);
+        quest.RequiredColors.AddRange(new[] {LampsQuest.LampColors.Green, LampsQuest.LampColors.Red});
+        var done = 0;
+        quest.OnQuestCompleted.AddListener(() => done++);
+        Play(0.1f);
+
+        lamps[0].StatesApi.NextState();
+        lamps[1].StatesApi.NextState();
+        Assert.Equal(0, done);
+        lamps[1].StatesApi.NextState();
+        Assert.Equal(1, done);
+    }
+
+    [Fact]
+    public void Q4_GongsQuest_resets_gongs_rung_out_of_order_and_opens_on_the_right_order()
+    {
+        var door = Obj("shut", "open");
+        door.CurrentStateData.ManualTimeState = true;
+        var quest = door.gameObject.AddComponent<GongsQuest>();
+        var gongs = new[] {Obj("rest", "rung"), Obj("rest", "rung")};
+        gongs[0].StatesApi.GetStates[1].ManualTimeState = gongs[1].StatesApi.GetStates[1].ManualTimeState = true;
+        quest.QuestInteractions.AddRange(gongs);
+        Play(0.1f);
+
+        gongs[1].StatesApi.NextState();
+        gongs[0].StatesApi.NextState();
+        Play(1.5f);
+        Assert.All(gongs, g => Assert.Null(g.CurrentStateData));
+        Assert.Equal("shut", door.CurrentStateData.StateName);
+
+        foreach (var gong in gongs) gong.ResetMe();
+        gongs[0].StatesApi.NextState();
+        gongs[1].StatesApi.NextState();
+        Play(1.5f);
+        Assert.Equal("open", door.CurrentStateData.StateName);
+    }
+
+    [Fact]
+    public void Q5_DiceBattleQuest_the_player_wins_with_more_pips_at_the_deadline()
+    {
+        var quest = New<InteractionController>().gameObject.AddComponent<DiceBattleQuest>();
+        var faces = Faces();
+        SpriteChanger Die()
+        {
+            var die = New<SpriteRenderer>().gameObject.AddComponent<SpriteChanger>();
+            Set(die, "sprites", faces);
+            return die;
+        }
+
+        var dice = new[] {Die(), Die(), Die(), Die()};
+        var light = New<SpriteRenderer>();
+        light.color = Color.clear;
+        Set(quest, "playerDices", dice.Take(2).ToList());
+        Set(quest, "enemyDices", dice.Skip(2).ToList());
+        Set(quest, "playerHighlights", new List<SpriteRenderer> {light});
+        Set(quest, "animationTime", 0.5f);
+        var wins = 0;
+        quest.OnPlayerWins.AddListener(() => wins++);
+        Play(0.1f);
+
+        quest.Roll();
+        Play(2f);
+        int Pips(IEnumerable<SpriteChanger> d) => d.Sum(x => faces.IndexOf(x.GetComponent<SpriteRenderer>().sprite) + 1);
+        Assert.Equal(1, wins);
+        Assert.True(Pips(dice.Take(2)) > Pips(dice.Skip(2)));
+        Assert.Equal(1f, light.color.a);
+        Assert.True(quest.GetComponent<InteractionController>().IsInteractionDisabled);
+    }
+
+    [Fact]
+    public void Q7_PrefabSpawner_spawns_a_hidden_copy_at_its_place_and_shows_it()
+    {
+        var spawner = New<PrefabSpawner>(null, 3f);
+        Set(spawner, "prefab", EngineLoop.NewPrefab("bush"));
+
+        spawner.SpawnNewPrefab();
+        var bush = spawner.transform.GetChild(0).gameObject;
+        Assert.False(bush.activeSelf);
+        Assert.Equal(spawner.transform.position, bush.transform.position);
+        spawner.ActivateCurrentPrefab();
+        Assert.True(bush.activeSelf);
+    }
+}
