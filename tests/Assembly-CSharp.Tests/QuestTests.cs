@@ -51,6 +51,32 @@ public class QuestTests : GameTest
     }
 
     [Fact]
+    public void Q3_SingleDiceQuest_rolls_the_sixth_face_and_its_award()
+    {
+        Boot();
+        var dice = Obj("roll");
+        var quest = dice.gameObject.AddComponent<SingleDiceQuest>();
+        var award = ScriptableObject.CreateInstance<AwardInfo>();
+        award.Name = AwardType.COLLECTABLE;
+        dice.gameObject.AddComponent<AwardsInterface>().Award = award;
+        var faces = Faces();
+        var face = dice.gameObject.AddComponent<SpriteRenderer>();
+        Set(quest, "diceSprites", faces);
+        Set(quest, "spriteChangeRenderer", face);
+        Set(quest, "requiredNumber", 6);
+        Set(quest, "deadlineCount", 100);
+        var rolled = false;
+        quest.OnRequiredNumberRolled.AddListener(() => rolled = true);
+        Play(0.1f);
+
+        for (var i = 0; i < 50 && !rolled; i++) quest.Roll();
+        Assert.True(rolled);
+        Assert.Same(faces[5], face.sprite);
+        Assert.True(GameController.Instance.GetAwardsController().IsAwardCompleted(AwardType.COLLECTABLE));
+        Assert.True(dice.MouseEvents.IsInteractionDisabled);
+    }
+
+    [Fact]
     public void Q4_GongsQuest_resets_gongs_rung_out_of_order_and_opens_on_the_right_order()
     {
         var door = Obj("shut", "open");

@@ -33,7 +33,7 @@ namespace game {
         }
 
         public void Roll() {
-            int rand = Random.Range(0, 5);
+            int rand = Random.Range(0, 6);
             if (deadlineCount == 0) {
                 rand = requiredNumber - 1;
             }
