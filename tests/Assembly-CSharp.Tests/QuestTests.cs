@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using game;
+using Game.Tweens;
 using Interactable;
 using UnityEngine;
 using Xunit;
@@ -130,6 +131,46 @@ public class QuestTests : GameTest
         Assert.True(Pips(dice.Take(2)) > Pips(dice.Skip(2)));
         Assert.Equal(1f, light.color.a);
         Assert.True(quest.GetComponent<InteractionController>().IsInteractionDisabled);
+    }
+
+    static FootprintsChainsHolder Holder(Transform activator, int chains)
+    {
+        var holder = New<FootprintsChainsHolder>(activator);
+        for (var i = 0; i < chains; i++)
+        {
+            var chain = New<StateController>(holder.transform);
+            chain.GetStates.Add(State("walk", 1f));
+            var tween = New<FadeInTween>(chain.transform);
+            tween.TargetObjects.AddRange(new[] {New<SpriteRenderer>(tween.transform).gameObject, New<SpriteRenderer>(tween.transform).gameObject});
+            tween.gameObject.AddComponent<Footprint>();
+            chain.gameObject.AddComponent<FootprintsChain>();
+        }
+
+        return holder;
+    }
+
+    [Fact]
+    public void Q6_Footprints_show_chain_after_chain_and_the_next_holder_only_when_one_is_done()
+    {
+        var activator = New<FootprintHoldersActivator>();
+        var holders = new[] {Holder(activator.transform, 2), Holder(activator.transform, 1)};
+        var chains = activator.GetComponentsInChildren<StateController>(true);
+        Play(0.1f);
+        Assert.All(chains, c => Assert.False(c.gameObject.activeSelf));
+
+        activator.ActivateNewChain();
+        Play(1f);
+        var print = chains[0].GetComponentInChildren<FadeInTween>().TargetObjects[0];
+        Assert.True(print.activeSelf);
+        Assert.Equal(1f, print.GetComponent<SpriteRenderer>().color.a);
+
+        chains[0].NextState();
+        Assert.True(chains[1].gameObject.activeSelf);
+        Assert.False(holders[1].IsActive);
+
+        chains[1].NextState();
+        Assert.True(holders[1].IsActive);
+        Assert.True(chains[2].gameObject.activeSelf);
     }
 
     [Fact]

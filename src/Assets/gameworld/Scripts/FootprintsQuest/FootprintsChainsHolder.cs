@@ -48,7 +48,7 @@ public class FootprintsChainsHolder : MonoBehaviour
                 this.ExecAfterDelay(() => { chain.ShowFootprintsChain(); }, activationDelay);
                 chain.GetComponent<StateController>().OnAllStatesFinished.AddListener(ActivateNextChain);
                 
-                break;
+                return;
             }
         }
 
