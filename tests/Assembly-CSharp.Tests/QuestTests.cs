@@ -4,6 +4,7 @@ using game;
 using Game.Tweens;
 using Interactable;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class QuestTests : GameTest
@@ -185,5 +186,100 @@ public class QuestTests : GameTest
         Assert.Equal(spawner.transform.position, bush.transform.position);
         spawner.ActivateCurrentPrefab();
         Assert.True(bush.activeSelf);
+    }
+
+    static Pose Pose(string name)
+    {
+        var pose = ScriptableObject.CreateInstance<Pose>();
+        pose.inactiveSprite = new Sprite {name = name};
+        pose.activeSprite = new Sprite {name = name + "!"};
+        return pose;
+    }
+
+    static DancingBattleController Battle(float duration)
+    {
+        Boot();
+        var battle = New<DancingBattleController>();
+        New<Transform>(battle.transform).name = "fireworks";
+        var belt = New<Transform>();
+        var card = EngineLoop.NewPrefab("card");
+        card.AddComponent<BoxCollider2D>();
+        card.AddComponent<FlyingCard>().DancerImage = card.AddComponent<Image>();
+        var settings = Get<object>(battle, "settings");
+        Set(settings, "GameDuration", duration);
+        Set(settings, "PointsPerStage", 10);
+        Set(settings, "DistanceBetweenCards", 2f);
+        Set(settings, "CardsToTargetSpeed", 0.2f);
+        var a = Pose("a");
+        DancingBattleGameStage Stage(params Pose[] pool) =>
+            new DancingBattleGameStage {PosesPool = pool.ToList(), RoundLenth = 2, CardsConveyourSpeed = 4f};
+        Get<List<DancingBattleGameStage>>(settings, "Stages").AddRange(new[] {Stage(a), Stage(a, Pose("b"))});
+        Set(battle, "targetCardsUImages", new List<Image> {New<Image>(New<Transform>()), New<Image>(New<Transform>())});
+        Set(battle, "RoundNumberText", New<TMPro.TextMeshProUGUI>());
+        Set(battle, "cardStartFlyingTransform", New<Transform>(belt, 5f));
+        Set(battle, "cardEndFlyingTransform", New<Transform>(belt, 25f));
+        Set(battle, "flyingCardPrefab", card.GetComponent<FlyingCard>());
+        Set(battle, "resultPanel", New<MinigameResult>());
+        Set(battle, "timerImage", New<Image>());
+        Set(battle, "inGameDialog", New<InGameDialog>());
+        Set(battle, "helpPanel", New<Panel>());
+        Play(0.1f);
+        Assert.Equal(0f, Time.timeScale);
+        Get<InGameDialog>(battle, "inGameDialog").CloseDialog();
+        Play(0.1f);
+        Get<Panel>(battle, "helpPanel").Close();
+        Play(0.1f);
+        return battle;
+    }
+
+    static void Pick(Image target, bool right)
+    {
+        FlyingCard card = null;
+        for (var i = 0; i < 100 && card == null; i++)
+        {
+            Play(0.05f);
+            card = Object.FindObjectsOfType<FlyingCard>()
+                .FirstOrDefault(c => c.GetComponent<BoxCollider2D>().enabled && (c.DancerImage.sprite == target.sprite) == right);
+        }
+
+        Click(card);
+        Play(0.5f);
+    }
+
+    [Fact]
+    public void Q8_DancingBattle_right_cards_pass_all_stages_a_wrong_one_clears_and_the_results_show_once()
+    {
+        var battle = Battle(60f);
+        var targets = Get<List<Image>>(battle, "targetCardsUImages");
+        var result = Get<MinigameResult>(battle, "resultPanel");
+
+        Pick(targets[0], true);
+        Assert.Equal("a!", targets[0].sprite.name);
+        Pick(targets[1], true);
+        Play(0.2f);
+        Pick(targets[0], true);
+        var first = targets[0].sprite;
+        Pick(targets[1], false);
+        Assert.NotSame(first, targets[0].sprite);
+        Pick(targets[0], true);
+        Pick(targets[1], true);
+        Play(2f);
+
+        Assert.True(result.gameObject.activeSelf);
+        Assert.Equal(20, result.Data.Score);
+        Assert.Equal(3, result.Data.Medal);
+        result.gameObject.SetActive(false);
+        Play(3f);
+        Assert.False(result.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Q8_DancingBattle_time_running_out_ends_the_game_with_the_results()
+    {
+        var battle = Battle(2f);
+        Play(2f);
+        Assert.Equal(0f, Get<Image>(battle, "timerImage").fillAmount, 1);
+        Play(1.5f);
+        Assert.Equal(0, Get<MinigameResult>(battle, "resultPanel").Data.Counter1);
     }
 }

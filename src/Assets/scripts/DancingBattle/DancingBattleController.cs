@@ -156,14 +156,7 @@ public class DancingBattleController : MonoBehaviour
         ClearCurrentDanceSequence(true);
         ClearAllFlyingCards();
 
-        if (currentStageIndex == settings.Stages.Count - 1)
-        {
-            yield return FinishGameCoroutine();
-        }
-        else
-        {
-            currentStageIndex++;
-        }
+        currentStageIndex++;
 
         yield return null;
     }

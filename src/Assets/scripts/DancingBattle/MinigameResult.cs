@@ -21,8 +21,15 @@ namespace game
                 _scoreText.text = data.Score.ToString();
             }
 
-            _winImage?.SetActive(data.Win);
-            _loseImage?.SetActive(!data.Win);
+            if (_winImage != null)
+            {
+                _winImage.SetActive(data.Win);
+            }
+
+            if (_loseImage != null)
+            {
+                _loseImage.SetActive(!data.Win);
+            }
         }
     }
 }
