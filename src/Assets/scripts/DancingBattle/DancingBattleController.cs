@@ -156,7 +156,14 @@ public class DancingBattleController : MonoBehaviour
         ClearCurrentDanceSequence(true);
         ClearAllFlyingCards();
 
-        currentStageIndex++;
+        if (currentStageIndex == settings.Stages.Count - 1)
+        {
+            currentStageIndex++;
+        }
+        else
+        {
+            currentStageIndex++;
+        }
 
         yield return null;
     }

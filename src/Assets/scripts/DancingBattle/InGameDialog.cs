@@ -5,18 +5,14 @@ namespace game
     /// <summary>A dialog shown over the game, which stands still (time scale 0) until the dialog is closed.</summary>
     public class InGameDialog : MonoBehaviour
     {
-        public bool IsOpen { get; private set; }
-
         public void StartInGameDialog()
         {
-            IsOpen = true;
             gameObject.SetActive(true);
             Time.timeScale = 0f;
         }
 
         public void CloseDialog()
         {
-            IsOpen = false;
             Time.timeScale = 1f;
             gameObject.SetActive(false);
         }
