@@ -169,8 +169,15 @@ namespace Interactable
             StatesApi.ResetMe();
         }
 
+        /// <summary>Lets a manual time state (a stump regrowing, a lake freezing) pass over its WorkTime; an object
+        /// in another state is left as it is.</summary>
         public void ActivateManualTimeState()
         {
+            if (CurrentStateData == null || !CurrentStateData.ManualTimeState)
+            {
+                return;
+            }
+
             StatesApi.StartTimeTransition();
         }
 
