@@ -87,6 +87,7 @@ public class WorkerLoopTests : GameTest
 
         Assert.Equal(0, Count(Wood));
         Assert.Equal("tree", tree.CurrentStateData.StateName);
+        Assert.False(tree.CurrentStateData.Transition.InProgress);
         Assert.Equal(typeof(HomeIdleState), StateOf(worker.CharacterController));
     }
 

@@ -110,7 +110,7 @@ namespace Interactable
         /// <summary>Marks the transition started (once), for the listeners of OnStateTransitionStarted.</summary>
         internal void BeginTransition(StateTransition transition)
         {
-            if (transition.InProgress || transition.Finished)
+            if (transition.Started || transition.Finished)
             {
                 return;
             }

@@ -19,9 +19,19 @@ namespace Interactable
         public bool InProgress => !Finished && (_running || Progress > 0f);
         public UnityEvent<StateTransition> OnTransitionFinished { get; } = new UnityEvent<StateTransition>();
 
+        internal bool Started { get; private set; }
+
         internal void Start()
         {
+            Started = true;
             _running = true;
+        }
+
+        /// <summary>The work on it stopped: its progress is lost.</summary>
+        internal void Halt()
+        {
+            _running = false;
+            Progress = 0f;
         }
 
         public void AddNormalizedProgress(float value)

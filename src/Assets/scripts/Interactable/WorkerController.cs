@@ -75,7 +75,7 @@ namespace Interactable
             {
                 StopCoroutine(WorkCoroutine);
                 WorkCoroutine = null;
-                Self.CurrentStateData?.Transition.ResetProgress();
+                Self.CurrentStateData?.Transition.Halt();
             }
 
             Workers.Clear();
