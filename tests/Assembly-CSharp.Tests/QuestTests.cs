@@ -132,6 +132,14 @@ public class QuestTests : GameTest
         Assert.True(Pips(dice.Take(2)) > Pips(dice.Skip(2)));
         Assert.Equal(1f, light.color.a);
         Assert.True(quest.GetComponent<InteractionController>().IsInteractionDisabled);
+        var sixes = 0;
+        for (var i = 0; i < 20; i++, Play(1f))
+        {
+            quest.Roll();
+            sixes += dice.Count(d => d.GetComponent<SpriteRenderer>().sprite == faces[5]);
+        }
+
+        Assert.True(sixes > 0);
     }
 
     static FootprintsChainsHolder Holder(Transform activator, int chains)

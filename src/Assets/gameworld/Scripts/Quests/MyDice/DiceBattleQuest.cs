@@ -45,7 +45,7 @@ public class DiceBattleQuest : MonoBehaviour
         int roll = 0;
         playerDices.ForEach(d =>
                             {
-                                roll = Random.Range(0, 5);
+                                roll = Random.Range(0, 6);
                                 d.SetSprite(roll);
                                 playerCount += roll + 1;
                             });
@@ -57,7 +57,7 @@ public class DiceBattleQuest : MonoBehaviour
         roll = 0;
         enemyDices.ForEach(d =>
         {
-            roll = Random.Range(0, 5);
+            roll = Random.Range(0, 6);
             d.SetSprite(roll);
             enemyCount += roll + 1;
         });
@@ -74,7 +74,7 @@ public class DiceBattleQuest : MonoBehaviour
                 var tmpEnemyCount = 0;
                 enemyDices.ForEach(d =>
                 {
-                    roll = Random.Range(0, 5);
+                    roll = Random.Range(0, 6);
                     d.SetSprite(roll);
                     tmpEnemyCount += roll + 1;
                 });
