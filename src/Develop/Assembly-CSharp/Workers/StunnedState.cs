@@ -41,6 +41,7 @@ namespace game
             if (_worker.Bag != null)
             {
                 CLevelController.Instance.AddResources(_worker.Bag);
+                _worker.Bag = null;
             }
 
             _removeStunInteractable = Object.Instantiate(_removeStunInteractablePrefab, _worker.transform);
