@@ -164,6 +164,13 @@ namespace game
         private Vector3 NextFollowPosition(CharacterController target)
         {
             var path = Waypoints.GetPath(CurrentRoadPoint, target.CurrentRoadPoint);
+            if (path.Count > 1 && Vector3.Distance(transform.position, path[1].Position) <
+                Vector3.Distance(path[0].Position, path[1].Position))
+            {
+                // already on the way past the nearest point
+                path.RemoveAt(0);
+            }
+
             foreach (var p in path)
             {
                 if (Vector3.Distance(transform.position, p.Position) > 0.05f && p != target.CurrentRoadPoint)

@@ -15,7 +15,7 @@ namespace game
             StateMachine.SetState(new CamelCaravanState(this));
         }
 
-        public void SetRobbedState()
+        public void SetCamelCaravanRobbedState()
         {
             StateMachine.SetState(new CamelCaravanRobbedState(this));
         }
