@@ -163,12 +163,13 @@ namespace game
 
         private Vector3 NextFollowPosition(CharacterController target)
         {
+            // The path starts at the point the character is nearest to: it is on its way from there already.
             var path = Waypoints.GetPath(CurrentRoadPoint, target.CurrentRoadPoint);
-            foreach (var p in path)
+            for (var i = 1; i < path.Count; i++)
             {
-                if (Vector3.Distance(transform.position, p.Position) > 0.05f && p != target.CurrentRoadPoint)
+                if (path[i] != target.CurrentRoadPoint)
                 {
-                    return p.Position;
+                    return path[i].Position;
                 }
             }
 

@@ -118,10 +118,10 @@ namespace game
             _enemies.Remove(enemy);
         }
 
-        /// <summary>A copy: callers remove enemies while they go through it.</summary>
+        /// <summary>A copy: callers remove enemies while they go through it. Pooled (inactive) enemies leave it.</summary>
         public List<IEnemy> GetActiveEnemies()
         {
-            _enemies.RemoveAll(e => !(e is Object o) || !o);
+            _enemies.RemoveAll(e => !(e is Component c) || !c || !c.gameObject.activeInHierarchy);
             return new List<IEnemy>(_enemies);
         }
 
