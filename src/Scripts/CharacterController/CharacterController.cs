@@ -83,6 +83,7 @@ namespace game
                 yield break;
             }
 
+            var startFrame = Time.frameCount;
             foreach (var p in Waypoints.GetPath(transform.position, point))
             {
                 var stopped = false;
@@ -91,6 +92,12 @@ namespace game
                 {
                     yield break;
                 }
+            }
+
+            if (Time.frameCount == startFrame)
+            {
+                // already there: the move still takes its frame, so that a loop of moves lets time pass
+                yield return null;
             }
 
             onTargetReached.Invoke();

@@ -150,6 +150,12 @@ namespace game
         {
             foreach (var order in _orders.ToList())
             {
+                if (!order.gameObject.activeInHierarchy)
+                {
+                    _orders.Remove(order);
+                    continue;
+                }
+
                 var type = order is InteractableObject io ? io.RequiredWorkerType : ((IEnemy) order).Config.CanBeTargetedBy;
                 if (GetFreeWorkerByType(type) is AbstractWorker worker)
                 {
