@@ -4,28 +4,33 @@ using Interactable;
 
 namespace game
 {
-    /// <summary>Raids the fields (objects tagged "Field"): claims a free one, blocks it, looks for the next.</summary>
+    /// <summary>Raids the fields (objects tagged "Field"): claims the nearest free one, blocks it, looks for the next.</summary>
     public class Boar : CEnemy
     {
         private const string FieldTag = "Field";
         private const string BlockedState = "blocked";
-        private static readonly HashSet<InteractableObject> ClaimedFields = new HashSet<InteractableObject>();
+
+        private static readonly Dictionary<InteractableObject, Boar> FieldTargetToEnemyDict =
+            new Dictionary<InteractableObject, Boar>();
 
         public override void GoToMainState()
         {
             StateMachine.SetState(new BoarBehaviorState(this));
         }
 
-        /// <summary>Claims a field that no other boar has, not blocked yet and reachable; null if there is none.</summary>
+        /// <summary>Claims the nearest field that no other boar has, not blocked yet and reachable; null if there is none.</summary>
         public InteractableObject SetFieldTarget()
         {
-            var field = InteractableObject.All.FirstOrDefault(io =>
-                io.gameObject.CompareTag(FieldTag) && !ClaimedFields.Contains(io) && io.CurrentStateData != null &&
-                io.CurrentStateData.StateName != BlockedState &&
-                CWaypoints.Instance.GetRoadDangerousPoint(CharacterController.CurrentRoadPoint, io.RoadPoint) == null);
+            var waypoints = CWaypoints.Instance;
+            var field = InteractableObject.All
+                .Where(io => io.gameObject.CompareTag(FieldTag) && !FieldTargetToEnemyDict.ContainsKey(io) &&
+                             io.CurrentStateData != null && io.CurrentStateData.StateName != BlockedState &&
+                             waypoints.GetRoadDangerousPoint(CharacterController.CurrentRoadPoint, io.RoadPoint) == null)
+                .OrderBy(io => waypoints.GetPath(CharacterController.CurrentRoadPoint, io.RoadPoint).Count)
+                .FirstOrDefault();
             if (field != null)
             {
-                ClaimedFields.Add(field);
+                FieldTargetToEnemyDict[field] = this;
             }
 
             return field;
@@ -33,9 +38,17 @@ namespace game
 
         public void ReleaseFieldTarget(InteractableObject target)
         {
-            if (target != null)
+            if (target != null && FieldTargetToEnemyDict.TryGetValue(target, out var boar) && boar == this)
             {
-                ClaimedFields.Remove(target);
+                FieldTargetToEnemyDict.Remove(target);
+            }
+        }
+
+        private void OnDestroy()
+        {
+            foreach (var field in FieldTargetToEnemyDict.Where(pair => pair.Value == this).Select(pair => pair.Key).ToList())
+            {
+                FieldTargetToEnemyDict.Remove(field);
             }
         }
     }
