@@ -11,12 +11,7 @@ namespace game
 
         public Point HomePoint { get; private set; }
 
-        protected override void Init()
-        {
-            HomePoint = CharacterController.CurrentRoadPoint;
-            base.Init();
-        }
-
+        /// <summary>The point it first starts from is its home.</summary>
         public override void GoToMainState()
         {
             HomePoint ??= CharacterController.CurrentRoadPoint;

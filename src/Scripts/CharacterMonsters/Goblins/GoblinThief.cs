@@ -23,11 +23,11 @@ namespace game
 
         protected override void Init()
         {
-            StartPoint = CharacterController.CurrentRoadPoint;
             CancelInteractionDelegates.Add(() => IsWorkTarget = false);
             base.Init();
         }
 
+        /// <summary>The point it first starts from is where it brings the loot and flees to.</summary>
         public override void GoToMainState()
         {
             StartPoint ??= CharacterController.CurrentRoadPoint;
@@ -44,11 +44,7 @@ namespace game
         {
             CheckMarker.SetActive(false);
             IsWorkTarget = false;
-            if (collider != null)
-            {
-                collider.enabled = false;
-            }
-
+            collider.enabled = false;
             StateMachine.SetState(new GoblinDetainedState(this, hero));
         }
     }
