@@ -33,8 +33,6 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         /// <summary>Host data: a trigger's state machine is the controller's; the host reads what was set.</summary>
-        public IReadOnlyDictionary<string, object> ParameterValues => _parameters;
-
         public AnimatorControllerParameter[] parameters =>
             (runtimeAnimatorController?.Parameters ?? _parameters.Keys.ToList())
             .Select(p => new AnimatorControllerParameter(p)).ToArray();
@@ -85,7 +83,6 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer, float normalizedTime) =>
             Play(HashNames.TryGetValue(stateNameHash, out var n) ? n : stateNameHash.ToString(), layer, normalizedTime);
 
-        public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName);
 
         public void Update(float deltaTime)
         {
@@ -128,7 +125,6 @@ namespace UnityEngine
         public int GetInteger(string name) => _parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetTrigger(string name) => _parameters[name] = true;
         public void SetTrigger(int id) => SetTrigger(Name(id));
-        public void ResetTrigger(string name) => _parameters.Remove(name);
     }
 
     public struct AnimatorStateInfo
@@ -146,7 +142,6 @@ namespace UnityEngine
         public float normalizedTime { get; }
         public float length { get; }
         public float speed { get; }
-        public int shortNameHash => Animator.StringToHash(_name ?? "");
         public bool IsName(string name) => name == _name || name == "Base Layer." + _name;
     }
 

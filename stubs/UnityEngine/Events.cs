@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
 
-        public int GetListenerCount() => listeners.Count;
 
         public void RemoveAllListeners() => listeners.Clear();
 

@@ -78,7 +78,6 @@ namespace UnityEngine
         public float GetFloat(string name) => _values.TryGetValue(Shader.PropertyToID(name), out var v) ? (float) v : 0f;
         public void SetFloat(string name, float value) => _values[Shader.PropertyToID(name)] = value;
         public void SetTexture(string name, Texture value) => _values[Shader.PropertyToID(name)] = value;
-        public bool HasProperty(string name) => _values.ContainsKey(Shader.PropertyToID(name));
 
         public void CopyPropertiesFromMaterial(Material mat)
         {
@@ -94,7 +93,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public Color GetColor(int nameID) => values.TryGetValue(nameID, out var v) ? (Color) v : new Color(0, 0, 0, 0);
         public void SetTexture(int nameID, Texture value) => values[nameID] = value;
-        public Texture GetTexture(int nameID) => values.TryGetValue(nameID, out var v) ? (Texture) v : null;
         public void SetFloat(int nameID, float value) => values[nameID] = value;
         public void Clear() => values.Clear();
     }
@@ -105,9 +103,6 @@ namespace UnityEngine
         private Material _material;
 
         public bool enabled { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public Material sharedMaterial { get => material; set => material = value; }
 
         public Material material
         {
@@ -139,8 +134,6 @@ namespace UnityEngine
 
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
 
         public Vector2 size
         {
@@ -198,10 +191,6 @@ namespace UnityEngine
         {
         }
 
-        public static void DrawWireSphere(Vector3 center, float radius)
-        {
-        }
-
         public static void DrawLine(Vector3 from, Vector3 to)
         {
         }
@@ -245,7 +234,6 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public sealed class RectTransformUtility
@@ -273,10 +261,8 @@ namespace UnityEngine
         public readonly List<AudioClip> PlayedClips = new List<AudioClip>();
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public bool isPlaying { get; private set; }
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         public void Play()
         {

@@ -30,7 +30,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
@@ -87,23 +86,6 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (var t = this; t != null; t = t._parent)
-            {
-                if (t == parent) return true;
-            }
-
-            return false;
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (_parent == null) return;
-            _parent.children.Remove(this);
-            _parent.children.Add(this);
-        }
-
         public Vector3 TransformPoint(Vector3 position) =>
             this.position + rotation * Vector3.Scale(lossyScale, position);
 
@@ -114,13 +96,9 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public void Translate(Vector3 translation) => position += translation;
 
-        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
 
         internal void TakeOver(Transform old)
         {
@@ -145,8 +123,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
         /// <summary>Anchors sit at the parent's pivot, so the anchored position is the local position.</summary>
         public Vector2 anchoredPosition

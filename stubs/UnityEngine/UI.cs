@@ -49,7 +49,6 @@ namespace UnityEngine.UI
 
         public virtual Color color { get; set; } = Color.white;
         public virtual Material material { get => _material ?? defaultGraphicMaterial; set => _material = value; }
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform => (RectTransform) gameObject.AddComponent(typeof(RectTransform));
     }
 
@@ -76,7 +75,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public UnityEvent onClick { get; } = new UnityEvent();
     }
 
     public class Toggle : Selectable
@@ -106,10 +104,6 @@ namespace UnityEngine.UI
 namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
-    {
-    }
-
-    public class AudioMixerGroup : Object
     {
     }
 }
