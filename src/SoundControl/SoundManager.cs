@@ -26,9 +26,6 @@ namespace game
             }
         }
 
-        public AudioSource Effects => _effects;
-        public AudioSource Music => _music;
-
         public void PlayOneShotSound(AudioClip clip)
         {
             if (clip != null)

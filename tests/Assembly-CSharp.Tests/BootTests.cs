@@ -35,7 +35,7 @@ public class BootTests : GameTest
         Load(() => SceneManager.LoadScene("Level4"));
         Assert.True(GameController.Instance == game && game.Profile.HasFlag("seen") && game.CurrentLevelNumber == 4);
         game.GetSoundManager().PlayOneShotSound("worker_in");
-        Assert.Same(clip, game.GetSoundManager().Effects.PlayedClips.Single());
+        Assert.Same(clip, game.GetComponents<AudioSource>()[0].PlayedClips.Single());
         Assert.Equal("Shepherd", game.GetTextReplaceController().GetTextByKey("award_sheep_name"));
 
         var events = new GameObject("events").AddComponent<EventSystem>();
