@@ -137,6 +137,21 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void E2_an_enemy_placed_in_the_level_patrols_its_own_graph()
+    {
+        Level(6);
+        var go = new GameObject("skeleton", typeof(Animator), typeof(Graph)) {transform = {position = new Vector3(6f, 0f)}};
+        go.GetComponent<Graph>().Points.Add(new GraphPoint {Point = new Vector3(-6f, 0f)});
+        go.GetComponent<Graph>().Points.Add(new GraphPoint {Point = new Vector3(4f, 0f)});
+        var enemy = go.AddComponent<CEnemy>();
+        Play(3f);
+        Assert.Equal(0f, enemy.transform.position.x);
+        Play(5f);
+        Assert.Equal(10f, enemy.transform.position.x);
+        Assert.Contains(enemy, Enemies);
+    }
+
+    [Fact]
     public void E3_the_spell_freezes_every_enemy_out_of_the_list_then_they_patrol_again()
     {
         Level(6);

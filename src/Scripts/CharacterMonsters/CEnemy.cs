@@ -48,11 +48,13 @@ namespace game
             Init();
         }
 
-        /// <summary>An enemy placed in the level (not spawned) starts in its main state.</summary>
+        /// <summary>An enemy placed in the level (not spawned) starts in its main state, patrolling its own graph.</summary>
         protected virtual void Init()
         {
             if (SpawnPoint == null)
             {
+                GetComponent<Graph>()?.Points.ForEach(p =>
+                    PatrolWaypoints.Add(CWaypoints.Instance.GetNearPoint(transform.TransformPoint(p.Point))));
                 UnitController.AddActiveEnemy(this);
                 GoToMainState();
             }
