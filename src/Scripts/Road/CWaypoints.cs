@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Interactable;
 using UnityEngine;
 
 namespace game
@@ -66,7 +67,7 @@ namespace game
             }
 
             var path = FindPath(from, to, false);
-            return path?.FirstOrDefault(p => IsDangerous(p, from, to, skipEnds));
+            return path?.FirstOrDefault(p => Counts(p, from, to, skipEnds) && p.Danger > 0);
         }
 
         /// <summary>A random point without objects, reachable from the given one (around danger, unless ignoreDanger).</summary>
@@ -97,9 +98,10 @@ namespace game
             return string.IsNullOrEmpty(p.Property) && !p.Objects.Any();
         }
 
-        private static bool IsDangerous(Point p, Point from, Point to, bool skipEnds)
+        /// <summary>Whether the point's danger counts on the way: with skipEnds, the ends' does not.</summary>
+        private static bool Counts(Point p, Point from, Point to, bool skipEnds)
         {
-            return (!skipEnds || (p != from && p != to)) && p.Danger > 0;
+            return !skipEnds || (p != from && p != to);
         }
 
         private IEnumerable<Point> Neighbours(Point p)
@@ -125,6 +127,10 @@ namespace game
                 return distances;
             }
 
+            var dangerous = avoidDanger
+                ? new HashSet<Point>(InteractableObject.All.GroupBy(io => io.RoadPoint)
+                    .Where(g => g.Sum(io => io.DangerWeight) > 0).Select(g => g.Key))
+                : null;
             var open = new List<Point> {from};
             distances[from] = 0f;
             while (open.Count > 0)
@@ -138,7 +144,7 @@ namespace game
 
                 foreach (var next in Neighbours(current))
                 {
-                    if (avoidDanger && IsDangerous(next, from, to, skipEnds))
+                    if (avoidDanger && dangerous.Contains(next) && Counts(next, from, to, skipEnds))
                     {
                         continue;
                     }
