@@ -86,6 +86,7 @@ public class LevelSystemsTests : GameTest
         var building = Make<YankeeBuilding>(house);
         var bar = Make<Image>(Make<CProgressBar>(building));
         Set(bar.GetComponentInParent<CProgressBar>(), "_bar", bar);
+        bar.color = Color.green;
         Set(building, "_workplace", work.gameObject.AddComponent<BuildingWorkerController>());
         Set(building, "_buildingIO", house);
         house.gameObject.SetActive(true);
@@ -108,7 +109,7 @@ public class LevelSystemsTests : GameTest
         Assert.Equal((10f, Color.red), (building.WorkCycleLength, bar.color));
         Play(1f);
         Assert.False(slow.gameObject.activeSelf);
-        Assert.Equal((5f, Color.white), (building.WorkCycleLength, bar.color));
+        Assert.Equal((5f, Color.green), (building.WorkCycleLength, bar.color));
         block.Activate();
         Play(1f);
         Assert.True(block.gameObject.activeSelf && building.IsBlocked && house.MouseEvents.IsInteractionDisabled);

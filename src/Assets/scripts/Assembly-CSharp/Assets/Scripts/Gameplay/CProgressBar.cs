@@ -10,18 +10,10 @@ namespace game
     {
         [SerializeField] private Image _bar;
 
-        private Color _defaultColor = Color.white;
+        private Color? _defaultColor;
         private Coroutine _filling;
 
         public float Percent { get; private set; }
-
-        private void Awake()
-        {
-            if (_bar != null)
-            {
-                _defaultColor = _bar.color;
-            }
-        }
 
         public void FillPercentAmount(float percent)
         {
@@ -36,13 +28,17 @@ namespace game
         {
             if (_bar != null)
             {
+                _defaultColor ??= _bar.color;
                 _bar.color = color;
             }
         }
 
         public void SetDefaultBarColor()
         {
-            SetBarColor(_defaultColor);
+            if (_defaultColor.HasValue)
+            {
+                SetBarColor(_defaultColor.Value);
+            }
         }
 
         /// <summary>Fills the bar from startValue to full over the time, then calls onComplete.</summary>
