@@ -370,32 +370,42 @@ public class WorkerAfflictionTests : GameTest
     {
         Level();
         Worker<Worker>(Vector3.zero);
-        var place = MakeObject("bazaar", new Vector3(8f, 0f), State("trade", 1f, new ResourceList {{Gold, 3}}), State("sold", 1f));
-        Set(place, "_requiredWorkerType", E_PEOPLE_TYPE.E_VILLAGER);
-        var workPoint = Child(place, "work").transform;
-        workPoint.position = new Vector3(4f, 0f);
-        Set(place, "_workPoint", workPoint);
-        place.gameObject.AddComponent<CarpetWorkplaceController>();
-        var carpet = Worker<CarpetWorker>(new Vector3(8f, 0f), E_PEOPLE_TYPE.E_VILLAGER);
-        carpet.transform.SetParent(place.transform);
-        carpet.BagObject = Child(carpet, "bag");
-        var unload = carpet.WaitForClickInteractable = MakeObject("unload", new Vector3(8f, 0.5f), State("unload", 1f));
-        unload.transform.SetParent(carpet.transform);
-        unload.gameObject.SetActive(false);
+        (InteractableObject, CarpetWorker, InteractableObject) Workplace(float x)
+        {
+            var place = MakeObject("bazaar", new Vector3(x, 0f), State("trade", 1f, new ResourceList {{Gold, 3}}), State("sold", 1f));
+            Set(place, "_requiredWorkerType", E_PEOPLE_TYPE.E_VILLAGER);
+            var workPoint = Child(place, "work").transform;
+            workPoint.position = new Vector3(x - 4f, 0f);
+            Set(place, "_workPoint", workPoint);
+            place.gameObject.AddComponent<CarpetWorkplaceController>();
+            var carpet = Worker<CarpetWorker>(new Vector3(x, 0f), E_PEOPLE_TYPE.E_VILLAGER);
+            carpet.transform.SetParent(place.transform);
+            carpet.BagObject = Child(carpet, "bag");
+            var unload = carpet.WaitForClickInteractable = MakeObject("unload", new Vector3(x, 0.5f), State("unload", 1f));
+            unload.transform.SetParent(carpet.transform);
+            unload.gameObject.SetActive(false);
+            return (place, carpet, unload);
+        }
+
+        var (place, carpet, unload) = Workplace(8f);
+        var (place2, carpet2, unload2) = Workplace(6f);
         Play(1.5f);
 
+        Click(place2);
         Click(place);
         Play(1.5f);
         Assert.Equal(typeof(CarpetWorkFinished), StateOf(carpet.CharacterController));
+        Assert.Equal(typeof(CarpetWorkFinished), StateOf(carpet2.CharacterController));
         Click(unload);
+        Click(unload2);
         Play(2.5f);
         Assert.Equal(typeof(CarpetMovingBack), StateOf(carpet.CharacterController));
         Assert.True(carpet.BagObject.activeSelf);
-        Play(1.5f);
+        Play(5f);
 
-        Assert.Equal(3, Count(Gold));
-        Assert.True(carpet.IsFree());
-        Assert.Equal("sold", place.CurrentStateData.StateName);
+        Assert.Equal(6, Count(Gold));
+        Assert.True(carpet.IsFree() && carpet2.IsFree());
+        Assert.Equal(("sold", "sold"), (place.CurrentStateData.StateName, place2.CurrentStateData.StateName));
     }
 
     [Fact]

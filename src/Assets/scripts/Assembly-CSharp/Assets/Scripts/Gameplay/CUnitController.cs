@@ -157,7 +157,9 @@ namespace game
                 }
 
                 var type = order is InteractableObject io ? io.RequiredWorkerType : ((IEnemy) order).Config.CanBeTargetedBy;
-                if (GetFreeWorkerByType(type) is AbstractWorker worker)
+                var worker = GetWorkers(type).OfType<AbstractWorker>().FirstOrDefault(w =>
+                    w.IsFree() && (!(w is CarpetWorker carpet) || carpet.WorkplaceController.gameObject == order.gameObject));
+                if (worker != null)
                 {
                     _orders.Remove(order);
                     worker.AddTarget(order);
