@@ -228,6 +228,9 @@ public class EnemyKinds2Tests : GameTest
         Lvl();
         Hero();
         var fields = new[] {8f, 2f}.Select(x => MakeObject("field", new Vector3(x, 0.5f), State("wheat", 1f, new ResourceList {{Gold, 5}}))).ToArray();
+        var regrow = State("regrow", 3f);
+        regrow.TimeState = true;
+        fields[1].StatesApi.GetStates.AddRange(new[] {regrow, State("wheat2", 1f, new ResourceList {{Gold, 5}})});
         var thief = Enemy<GoblinThief>(10f, 1f, g =>
         {
             (g.CycleCooldown, g.Config.IsImmuneToDamage, g.collider) = (1f, true, g.gameObject.AddComponent<BoxCollider2D>());
@@ -246,8 +249,10 @@ public class EnemyKinds2Tests : GameTest
         Play(3f);
         Assert.Equal(typeof(GoblinThiefPanicState), S(thief));
         Assert.Equal(5, Count(Gold));
+        Assert.Equal("wheat2", fields[1].CurrentStateData.StateName);
+        Assert.False(fields[1].MouseEvents.IsInteractionDisabled);
         Play(5f);
-        Assert.Equal(typeof(GoblinThiefWaitState), S(thief));
+        Assert.Equal(typeof(GoblinThiefMoveToTarget), S(thief));
         Assert.True(thief.collider.enabled);
     }
 

@@ -89,6 +89,18 @@ public class WorkerLoopTests : GameTest
         Assert.Equal("tree", tree.CurrentStateData.StateName);
         Assert.False(tree.CurrentStateData.Transition.InProgress);
         Assert.Equal(typeof(HomeIdleState), StateOf(worker.CharacterController));
+
+        var called = Worker<Worker>(Vector3.zero);
+        Play(1.5f);
+        Click(Tree(2f));
+        Click(tree);
+        Play(1f);
+        tree.CancelInteraction();
+        Play(4f);
+        Click(tree);
+        Assert.True(called.ScareMe());
+        Play(15f);
+        Assert.Equal("stump", tree.CurrentStateData.StateName);
     }
 
     [Fact]

@@ -24,6 +24,7 @@ namespace Interactable
         private Vector3 _roadPointFrom;
         private WorkerController _workerController;
         private ResourceList _paidPrice;
+        private StateTransition _timeTransition;
 
         /// <summary>The objects in the scene, active ones.</summary>
         public static IEnumerable<InteractableObject> All => Registry.Where(io => io && io.isActiveAndEnabled);
@@ -97,7 +98,19 @@ namespace Interactable
             MouseEvents.OnMouseLeftDownInteraction.AddListener(HandleInteraction);
             MouseEvents.OnMouseEnterInteraction.AddListener(ShowBubble);
             MouseEvents.OnMouseExitInteraction.AddListener(HideBubble);
-            StatesApi.OnNewCurrentState.AddListener(_ => _paidPrice = null);
+            StatesApi.OnNewCurrentState.AddListener(OnNewCurrentState);
+            StatesApi.OnStateTransitionStarted.AddListener(t => _timeTransition = t.State.IsTimeState() ? t : null);
+        }
+
+        private void OnNewCurrentState(StateInfo info)
+        {
+            _paidPrice = null;
+            if (_timeTransition != null && _timeTransition.Finished && !info.State.IsTimeState())
+            {
+                EnableInteracation();
+            }
+
+            _timeTransition = null;
         }
 
         private void OnDestroy()
@@ -149,6 +162,11 @@ namespace Interactable
             foreach (var cancel in CancelInteractionDelegates.ToList())
             {
                 cancel();
+            }
+
+            foreach (var worker in CLevelController.Instance.GetUnitController().GetWorkersByInterface<AbstractWorker>())
+            {
+                worker.RemoveTarget(this);
             }
         }
 
