@@ -296,5 +296,11 @@ public class EnemyKinds2Tests : GameTest
         bear.DangerWeight = 0;
         Play(10f);
         Assert.True(marks[1].activeSelf);
+        Worker<Worker>(Vector3.zero);
+        Play(1.5f);
+        Click(altars[1]);
+        Play(5f);
+        Assert.Null(altars[1].CurrentStateData);
+        Assert.False(marks[1].activeSelf);
     }
 }

@@ -1,3 +1,4 @@
+using Interactable;
 using UnityEngine;
 
 namespace game
@@ -11,6 +12,8 @@ namespace game
         public void Break()
         {
             _brokenMark.SetActive(true);
+            GetComponentInParent<InteractableObject>().CurrentStateData.Transition.OnTransitionFinished
+                .AddListener(_ => _brokenMark.SetActive(false));
         }
 
         public void Block()
