@@ -1,6 +1,7 @@
 // Stand-in for Unity's Animator. The controller asset (which states exist, how long they last, the
 // StateMachineBehaviours on them) is host data; with none, every state exists and lasts 1 s.
-// Play restarts a state; its normalizedTime runs with time x speed. Parameters are stored.
+// The first update enters the default state when nothing was played; Play restarts a state; its
+// normalizedTime runs with time x speed. Parameters are stored.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -86,6 +87,12 @@ namespace UnityEngine
 
         public void Update(float deltaTime)
         {
+            if (_state == null && runtimeAnimatorController != null)
+            {
+                _state = runtimeAnimatorController.DefaultState;
+                RunBehaviours(_state, (b, info) => b.OnStateEnter(this, info, 0));
+            }
+
             _stateTime += deltaTime * speed;
             RunBehaviours(CurrentState, (b, info) => b.OnStateUpdate(this, info, 0));
         }

@@ -120,6 +120,12 @@ public class VisualsTests : GameTest
         offset.MaxOffset = 0.4f;
         EngineLoop.Step(0.05f);
         Assert.InRange(offset.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime, 0.25f, 0.45f);
+
+        var unplayed = Add<Animator>("deer2");
+        unplayed.runtimeAnimatorController = new RuntimeAnimatorController {DefaultState = "idle"}
+            .AddState("idle", 1, ScriptableObject.CreateInstance<StartRandomSetting>());
+        EngineLoop.Step();
+        Assert.InRange(unplayed.GetFloat("speed"), 0.9f, 1.2f);
     }
 
     [Fact]
