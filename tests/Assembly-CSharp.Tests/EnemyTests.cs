@@ -149,6 +149,14 @@ public class EnemyTests : GameTest
         Play(5f);
         Assert.Equal(10f, enemy.transform.position.x);
         Assert.Contains(enemy, Enemies);
+
+        var bear = MakeObject("bear", new Vector3(8f, 0f), State("bear", 1f));
+        bear.DangerWeight = 1;
+        Assert.True(System.Threading.Tasks.Task.Run(() => Play(2f)).Wait(10000), "the patrol spins without a frame");
+        Assert.Equal(10f, enemy.transform.position.x);
+        bear.DangerWeight = 0;
+        Play(5f);
+        Assert.Equal(0f, enemy.transform.position.x);
     }
 
     [Fact]

@@ -27,6 +27,7 @@ namespace game
                         _enemy.PatrolWaypoints[_enemy.PatrolIndex], true) != null)
                 {
                     _enemy.PatrolIndex = 0;
+                    yield return null;
                 }
                 else
                 {
