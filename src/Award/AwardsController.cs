@@ -3,7 +3,6 @@ using System.Linq;
 
 namespace game
 {
-    /// <summary>Progress toward the collectable awards of the AwardsConfig, and the awards completed.</summary>
     public class AwardsController
     {
         private readonly AwardsConfig _config;

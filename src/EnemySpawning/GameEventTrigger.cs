@@ -4,8 +4,6 @@ using UnityEngine.Events;
 
 namespace game
 {
-    /// <summary>An event of the level: it goes off Delay seconds after it starts, when its object reaches the target
-    /// state, or when Activate is called; then it stays triggered.</summary>
     public class GameEventTrigger : MonoBehaviour
     {
         public float Delay;

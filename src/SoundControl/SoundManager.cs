@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>Plays the sound effects by key or clip, and the music.</summary>
     public class SoundManager : MonoBehaviour
     {
         private const string RandomTrack = "random";
@@ -39,7 +38,6 @@ namespace game
             PlayOneShotSound(FindClip(soundName));
         }
 
-        /// <summary>Starts a level track by name; "random" picks one of them.</summary>
         public void StartMusicClip(string clipName)
         {
             var tracks = _config != null && _config.LevelsSounds != null

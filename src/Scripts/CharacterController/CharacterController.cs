@@ -239,7 +239,6 @@ namespace game
             RotateFace();
         }
 
-        /// <summary>Turns the character toward a point of the road plane; smooth turns take a fifth of a second.</summary>
         public void SetDirection(Vector3 direction, bool smooth = true)
         {
             var heading = (Vector2) (direction - transform.position);
@@ -291,7 +290,6 @@ namespace game
             StateMachine.SetState(new MoveToPointState(this, Waypoints.GetNearPoint(target.position)));
         }
 
-        /// <summary>An effect's particles are the child object named after it.</summary>
         public void SetEffectByName(ParticleEffects effect, bool isOn)
         {
             var particles = CommonIncludes.GetChildGameObject(gameObject, effect.ToString());

@@ -6,8 +6,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>An enemy: spawned by its spawn point, in its main state (patrol by default), targeted by a click
-    /// that sends a hero, fought, frozen, and on death back to the pool.</summary>
     [RequireComponent(typeof(CharacterController))]
     [RequireComponent(typeof(MouseEvents))]
     public class CEnemy : MonoBehaviour, IEnemy, IWorkerTarget
@@ -48,7 +46,6 @@ namespace game
             Init();
         }
 
-        /// <summary>An enemy placed in the level (not spawned) starts in its main state, patrolling its own graph.</summary>
         protected virtual void Init()
         {
             if (SpawnPoint == null)
@@ -93,7 +90,6 @@ namespace game
             StateMachine.SetState(new EnemyMoveBackState(this));
         }
 
-        /// <summary>The click: pays the targeting price and sends a worker of the type that can fight it.</summary>
         protected virtual void HandleInteraction()
         {
             if (!CanBeTarget() || CheckMarker.activeSelf ||
@@ -190,7 +186,6 @@ namespace game
             StateMachine.SetState(new EnemyFrozenState(this, time));
         }
 
-        /// <summary>Scares the workers in its threat zone that can be scared.</summary>
         public void ScareWorkers()
         {
             foreach (var worker in GetVisibleWorkersWithInterface<IScare>())
@@ -211,7 +206,6 @@ namespace game
             }
         }
 
-        /// <summary>The visible workers in its threat zone that have the interface.</summary>
         public List<IWorker> GetVisibleWorkersWithInterface<T>()
         {
             var zone = Config.ThreatZoneCollider;

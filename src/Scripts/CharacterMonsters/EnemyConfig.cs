@@ -17,7 +17,6 @@ namespace game
         public AudioClip SummonSound;
         public AudioClip DefeatSound;
 
-        /// <summary>The collectable award its defeat counts toward.</summary>
         public AwardCollectableType CollectableAward;
 
         public UnityEvent OnSpawnAnimationStarted = new UnityEvent();

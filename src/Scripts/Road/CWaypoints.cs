@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>The road: points linked both ways. A point is dangerous while objects on it have a DangerWeight.</summary>
     public class CWaypoints : MonoBehaviour
     {
         private static CWaypoints _instance;
@@ -41,14 +40,11 @@ namespace game
             return GetPath(GetNearPoint(from), to);
         }
 
-        /// <summary>The shortest path, both ends included; around dangerous points where the road allows.</summary>
         public List<Point> GetPath(Point from, Point to)
         {
             return FindPath(from, to, true) ?? FindPath(from, to, false) ?? new List<Point>();
         }
 
-        /// <summary>The first dangerous point of the way, or null while a safe way exists.
-        /// With skipEnds the two end points themselves do not count.</summary>
         public Point GetRoadDangerousPoint(Point from, Point to, bool skipEnds = true)
         {
             if (from == null || to == null)
@@ -70,7 +66,6 @@ namespace game
             return path?.FirstOrDefault(p => Counts(p, from, to, skipEnds) && p.Danger > 0);
         }
 
-        /// <summary>A random point without objects, reachable from the given one (around danger, unless ignoreDanger).</summary>
         public Point GetRandomFreePoint(Point from, bool ignoreDanger = false)
         {
             var distances = Distances(from, !ignoreDanger);
@@ -83,7 +78,6 @@ namespace game
             return Points.Where(IsFree).OrderBy(p => (p.Position - point.Position).sqrMagnitude).Take(count).ToList();
         }
 
-        /// <summary>Sets each point's Weight to its road distance from the point, around danger; unreachable ones get float.MaxValue.</summary>
         public void MarkAllReachablePointFrom(Point point)
         {
             var distances = Distances(point, true);
@@ -98,7 +92,6 @@ namespace game
             return string.IsNullOrEmpty(p.Property) && !p.Objects.Any();
         }
 
-        /// <summary>Whether the point's danger counts on the way: with skipEnds, the ends' does not.</summary>
         private static bool Counts(Point p, Point from, Point to, bool skipEnds)
         {
             return !skipEnds || (p != from && p != to);

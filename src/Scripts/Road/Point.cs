@@ -14,7 +14,6 @@ namespace game
         public float Weight;
         public string Property;
 
-        /// <summary>The interactable objects standing on this point of the road.</summary>
         public IEnumerable<InteractableObject> Objects => InteractableObject.All.Where(io => io.RoadPoint == this);
 
         public int Danger => Objects.Sum(io => io.DangerWeight);

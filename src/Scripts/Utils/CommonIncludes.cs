@@ -9,10 +9,8 @@ namespace game
         /// <summary>The road plane is tilted: a point's depth is its height times this factor.</summary>
         public static float PlaneAngle = Mathf.Tan(35.7f * Mathf.Deg2Rad);
 
-        /// <summary>Up the road plane, away from the viewer.</summary>
         public static Vector3 PlaneForwardDirection = new Vector3(0f, 1f, PlaneAngle).normalized;
 
-        /// <summary>The turn of a model that faces sideways toward a direction of the screen.</summary>
         public static Quaternion DirectionByVector2(Vector2 direction)
         {
             return Quaternion.Euler(Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg - 180f, 0f, 0f);
@@ -31,7 +29,6 @@ namespace game
             return null;
         }
 
-        /// <summary>Lerps from a value to another over a time (scaled), handing each value on.</summary>
         public static IEnumerator UniversalTimeLerp(float from, float to, float time, Action<float> onValue)
         {
             var elapsed = 0f;

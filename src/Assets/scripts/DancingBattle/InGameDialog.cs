@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>A dialog shown over the game, which stands still (time scale 0) until the dialog is closed.</summary>
     public class InGameDialog : MonoBehaviour
     {
         public void StartInGameDialog()

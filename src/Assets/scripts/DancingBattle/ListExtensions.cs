@@ -10,7 +10,6 @@ namespace CardGame
             return list[Random.Range(0, list.Count)];
         }
 
-        /// <summary>Count random picks, the same one possibly more than once.</summary>
         public static List<T> SelectRandomNonDistinct<T>(this List<T> list, int count)
         {
             var picks = new List<T>(count);

@@ -1,6 +1,5 @@
 namespace game
 {
-    /// <summary>The result of a mini-game.</summary>
     public class MinigameGameData
     {
         public MINIGAME_TYPE Type;

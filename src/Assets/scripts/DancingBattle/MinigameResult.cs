@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace game
 {
-    /// <summary>The panel with a mini-game's result.</summary>
     public class MinigameResult : MonoBehaviour
     {
         [SerializeField] private Text _scoreText;

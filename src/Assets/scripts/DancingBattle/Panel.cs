@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>A UI panel: open, it is the current one until it is closed.</summary>
     public class Panel : MonoBehaviour
     {
         public bool IsCurrent { get; private set; }

@@ -2,7 +2,6 @@ using UnityEngine.SceneManagement;
 
 namespace game
 {
-    /// <summary>Moves between the game's scenes and remembers where it came from and what comes after a level.</summary>
     public class CSceneManager
     {
         public const string MapSceneName = "MapScene";

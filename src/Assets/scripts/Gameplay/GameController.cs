@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 
 namespace game
 {
-    /// <summary>The game's persistent singleton (made by Main.LoadMain) and its services.</summary>
     public class GameController : MonoBehaviour
     {
         public GameControllerConfig Config = new GameControllerConfig();
@@ -21,7 +20,6 @@ namespace game
         public Profile Profile { get; } = new Profile();
         public bool IsCollectorMode => Config.IsCollection;
 
-        /// <summary>The number a level scene's name ends with ("Level12" is 12); 0 elsewhere.</summary>
         public int CurrentLevelNumber
         {
             get
@@ -69,7 +67,6 @@ namespace game
             return _awardsController ??= new AwardsController(_awardsConfig);
         }
 
-        /// <summary>The system cursor, or the game's own.</summary>
         public void SetSystemCursor(bool value)
         {
             Cursor.SetCursor(value ? null : Config.GameCursor, Vector2.zero, CursorMode.Auto);

@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>The game's texts in the build's language: lines "key=text" of a strings file in Resources.</summary>
     public class TextReplaceController
     {
         private readonly List<KeyValuePair<string, string>> _strings = new List<KeyValuePair<string, string>>();
@@ -29,7 +28,6 @@ namespace game
             }
         }
 
-        /// <summary>The text of the key; the key itself where there is none.</summary>
         public string GetTextByKey(string key)
         {
             foreach (var pair in _strings.Where(pair => pair.Key == key))
@@ -40,7 +38,6 @@ namespace game
             return key;
         }
 
-        /// <summary>The texts whose keys contain the given part, in the file's order.</summary>
         public List<string> GetStringsContains(string key)
         {
             return _strings.Where(pair => pair.Key.Contains(key)).Select(pair => pair.Value).ToList();

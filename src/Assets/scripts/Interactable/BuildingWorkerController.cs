@@ -3,7 +3,6 @@ using UnityEngine.Events;
 
 namespace Interactable
 {
-    /// <summary>The workplace of a building: the worker goes inside for the state's WorkTime.</summary>
     public class BuildingWorkerController : WorkerController
     {
         public UnityEvent OnBuildingWorkStarted = new UnityEvent();

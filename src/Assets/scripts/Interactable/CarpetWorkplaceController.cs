@@ -2,8 +2,6 @@ using game;
 
 namespace Interactable
 {
-    /// <summary>The workplace of the flying carpets (its children): a carpet that arrives here waits for the click
-    /// object, flies back with the bag, and on its return the income is delivered and the carpet is free again.</summary>
     public class CarpetWorkplaceController : WorkerController
     {
         private void Start()

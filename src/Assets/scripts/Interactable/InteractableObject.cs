@@ -6,8 +6,6 @@ using UnityEngine;
 
 namespace Interactable
 {
-    /// <summary>An object of the level that workers work on: a click pays the current state's price and orders a
-    /// worker of the required type; the worker's work moves the object to its next state.</summary>
     [RequireComponent(typeof(StateController))]
     [RequireComponent(typeof(MouseEvents))]
     public class InteractableObject : MonoBehaviour, IWorkerTarget
@@ -26,7 +24,6 @@ namespace Interactable
         private ResourceList _paidPrice;
         private StateTransition _timeTransition;
 
-        /// <summary>The objects in the scene, active ones.</summary>
         public static IEnumerable<InteractableObject> All => Registry.Where(io => io && io.isActiveAndEnabled);
 
         public StateController StatesApi { get; private set; }
@@ -44,7 +41,6 @@ namespace Interactable
         public List<Func<bool>> InteractionAllowedChecks { get; } = new List<Func<bool>>();
         public List<Action<BubbleInfo>> CollectBubbleInfoDelegates { get; } = new List<Action<BubbleInfo>>();
 
-        /// <summary>The road point nearest to where a worker stands to work on it.</summary>
         public Point RoadPoint
         {
             get
@@ -124,7 +120,6 @@ namespace Interactable
             return state != null && !state.IsTimeState() && !IsBusy && InteractionAllowedChecks.All(check => check());
         }
 
-        /// <summary>The click: pays the price and hands the order to the workers.</summary>
         private void HandleInteraction()
         {
             if (!IsInteractionAllowed())
@@ -148,7 +143,6 @@ namespace Interactable
             CLevelController.Instance.GetUnitController().AddWorkerTarget(this);
         }
 
-        /// <summary>Calls the order off: the work stops, the price comes back and the listeners are told.</summary>
         public void CancelInteraction()
         {
             CLevelController.Instance.GetUnitController().RemoveWorkerTarget(this);
@@ -187,8 +181,6 @@ namespace Interactable
             StatesApi.ResetMe();
         }
 
-        /// <summary>Lets a manual time state (a stump regrowing, a lake freezing) pass over its WorkTime; an object
-        /// in another state is left as it is.</summary>
         public void ActivateManualTimeState()
         {
             if (CurrentStateData == null || !CurrentStateData.ManualTimeState)

@@ -3,7 +3,6 @@ using UnityEngine.Events;
 
 namespace Interactable
 {
-    /// <summary>The click on an object (Unity's OnMouseDown), unless its interaction is disabled.</summary>
     public class InteractionController : MonoBehaviour
     {
         public bool IsInteractionDisabled { get; set; }

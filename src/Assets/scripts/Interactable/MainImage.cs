@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace Interactable
 {
-    /// <summary>The picture of an object.</summary>
     public class MainImage : MonoBehaviour
     {
         private const float HighlightTime = 0.5f;
@@ -16,7 +15,6 @@ namespace Interactable
             }
         }
 
-        /// <summary>Tints the sprites red for a moment.</summary>
         public void HighlightRed()
         {
             StopAllCoroutines();

@@ -4,7 +4,6 @@ using UnityEngine.Events;
 
 namespace game
 {
-    /// <summary>Click and hover of an object; a lock holds the click back as a disable does.</summary>
     public class MouseEvents : InteractionController, IMouseEvents
     {
         public bool InteractionLock { get; set; }

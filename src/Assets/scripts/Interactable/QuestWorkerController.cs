@@ -3,7 +3,6 @@ using UnityEngine.Events;
 
 namespace Interactable
 {
-    /// <summary>A worker controller that tells when a worker starts and stops working on the quest object.</summary>
     public class QuestWorkerController : WorkerController
     {
         public UnityEvent OnWorkStarted = new UnityEvent();

@@ -2,8 +2,6 @@ using UnityEngine;
 
 namespace Interactable
 {
-    /// <summary>An object that can be worked RepeatCount times: after each round its states start again, after the
-    /// last one its interaction is disabled until ResetCount.</summary>
     public class RepeatWorkerController : WorkerController
     {
         public int RepeatCount = 1;

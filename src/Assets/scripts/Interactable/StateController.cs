@@ -5,8 +5,6 @@ using UnityEngine.Events;
 
 namespace Interactable
 {
-    /// <summary>The ordered states of an object. A state becomes current with a fresh transition; when it is
-    /// finished the next one is current, after the last one none is (OnAllStatesFinished).</summary>
     public class StateController : MonoBehaviour
     {
         [SerializeField] private List<StateData> _states = new List<StateData>();
@@ -107,7 +105,6 @@ namespace Interactable
             SetCurrent(0, true);
         }
 
-        /// <summary>Marks the transition started (once), for the listeners of OnStateTransitionStarted.</summary>
         internal void BeginTransition(StateTransition transition)
         {
             if (transition.Started || transition.Finished)
@@ -119,7 +116,6 @@ namespace Interactable
             OnStateTransitionStarted.Invoke(transition);
         }
 
-        /// <summary>Runs the current state's transition over its WorkTime.</summary>
         internal void StartTimeTransition()
         {
             var state = CurrentStateData;

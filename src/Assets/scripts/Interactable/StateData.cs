@@ -20,7 +20,6 @@ namespace Interactable
         public ResourceHolder Income = new ResourceHolder();
         public ResourceHolder Price = new ResourceHolder();
 
-        /// <summary>Passes by itself over WorkTime, no worker; a manual one waits for ActivateManualTimeState.</summary>
         public bool TimeState;
         public bool ManualTimeState;
 

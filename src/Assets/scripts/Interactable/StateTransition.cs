@@ -3,7 +3,6 @@ using UnityEngine.Events;
 
 namespace Interactable
 {
-    /// <summary>The way from a state to the next: progress 0..1, made by a worker's work or by time.</summary>
     public class StateTransition
     {
         private bool _running;
@@ -27,7 +26,6 @@ namespace Interactable
             _running = true;
         }
 
-        /// <summary>The work on it stopped: its progress is lost.</summary>
         internal void Halt()
         {
             _running = false;

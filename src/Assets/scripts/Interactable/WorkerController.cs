@@ -5,15 +5,12 @@ using UnityEngine;
 
 namespace Interactable
 {
-    /// <summary>What happens when a worker arrives at an object: it works for the state's WorkTime, the income
-    /// goes into its bag and it stops working; the object is then in its next state.</summary>
     public class WorkerController : MonoBehaviour
     {
         private InteractableObject _self;
 
         public InteractableObject Self => _self ? _self : _self = GetComponent<InteractableObject>();
 
-        /// <summary>An order for this object is out and its worker is on the way.</summary>
         public bool IsWorkTarget { get; set; }
 
         public List<IWorker> Workers { get; } = new List<IWorker>();
@@ -66,7 +63,6 @@ namespace Interactable
             }
         }
 
-        /// <summary>The order is called off: the work stops where it is and its progress is lost.</summary>
         internal void StopWork()
         {
             IsWorkTarget = false;

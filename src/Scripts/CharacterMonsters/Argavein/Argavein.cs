@@ -3,7 +3,6 @@ using Interactable;
 
 namespace game
 {
-    /// <summary>Breaks the altars it can reach, then goes home and looks again after a delay.</summary>
     public class Argavein : CEnemy
     {
         public List<InteractableObject> Altars = new List<InteractableObject>();
@@ -11,7 +10,6 @@ namespace game
 
         public Point HomePoint { get; private set; }
 
-        /// <summary>The point it first starts from is its home.</summary>
         public override void GoToMainState()
         {
             HomePoint ??= CharacterController.CurrentRoadPoint;

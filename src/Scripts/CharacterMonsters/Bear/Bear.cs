@@ -1,6 +1,5 @@
 namespace game
 {
-    /// <summary>Walks its path, then blocks the road and stuns workers with its StunZoneSpell child.</summary>
     public class Bear : CEnemy
     {
         public override void GoToMainState()

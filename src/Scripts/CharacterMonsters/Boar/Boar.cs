@@ -4,7 +4,6 @@ using Interactable;
 
 namespace game
 {
-    /// <summary>Raids the fields (objects tagged "Field"): claims the nearest free one, blocks it, looks for the next.</summary>
     public class Boar : CEnemy
     {
         private const string FieldTag = "Field";
@@ -18,7 +17,6 @@ namespace game
             StateMachine.SetState(new BoarBehaviorState(this));
         }
 
-        /// <summary>Claims the nearest field that no other boar has, not blocked yet and reachable; null if there is none.</summary>
         public InteractableObject SetFieldTarget()
         {
             var waypoints = CWaypoints.Instance;

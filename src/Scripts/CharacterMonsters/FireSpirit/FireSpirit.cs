@@ -3,7 +3,6 @@ using Interactable;
 
 namespace game
 {
-    /// <summary>Relights the extinguished flames of its list, one at a time.</summary>
     public class FireSpirit : CEnemy
     {
         private static readonly HashSet<InteractableObject> ClaimedFlames = new HashSet<InteractableObject>();
@@ -15,7 +14,6 @@ namespace game
             StateMachine.SetState(new FireSpiritBehaviorState(this));
         }
 
-        /// <summary>Claims an extinguished flame (put out, or through all its states) that no other spirit has.</summary>
         public InteractableObject SetTarget()
         {
             var flame = Flames.Find(f =>

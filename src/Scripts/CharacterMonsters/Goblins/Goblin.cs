@@ -1,6 +1,5 @@
 namespace game
 {
-    /// <summary>Patrols and kicks a worker of its zone into its base; a hero that reaches it detains it.</summary>
     public class Goblin : CEnemy
     {
         public float DetentionTime = 3f;

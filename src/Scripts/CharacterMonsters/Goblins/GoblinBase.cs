@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>Where goblins keep the workers they caught; released, the workers fly home.</summary>
     public class GoblinBase : MonoBehaviour
     {
         public List<IWorker> CapturedWorkers { get; } = new List<IWorker>();

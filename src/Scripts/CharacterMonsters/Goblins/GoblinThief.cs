@@ -5,8 +5,6 @@ using UnityEngine.Events;
 
 namespace game
 {
-    /// <summary>Waits, then steals the work of one of its targets and carries the loot to its start point; a hero
-    /// that catches it gets the loot back for the player and sends it fleeing.</summary>
     public class GoblinThief : CEnemy
     {
         public float DetentionTime = 3f;
@@ -27,7 +25,6 @@ namespace game
             base.Init();
         }
 
-        /// <summary>The point it first starts from is where it brings the loot and flees to.</summary>
         public override void GoToMainState()
         {
             StartPoint ??= CharacterController.CurrentRoadPoint;

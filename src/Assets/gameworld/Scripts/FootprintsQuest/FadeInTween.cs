@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace Game.Tweens
 {
-    /// <summary>Shows one of its target objects fading in, or fades one out and hides it.</summary>
     public class FadeInTween : MonoBehaviour
     {
         public List<GameObject> TargetObjects = new List<GameObject>();

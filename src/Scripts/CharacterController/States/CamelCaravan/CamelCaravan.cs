@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>A caravan that crosses the level to its endpoint; robbed, it runs there.</summary>
     public class CamelCaravan : CharacterController
     {
         [SerializeField] private Transform _caravanEndpoint;

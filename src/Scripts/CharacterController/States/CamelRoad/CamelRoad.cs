@@ -4,8 +4,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>A camel escorted along its waypoints: the escort's arrival sets it going, an enemy near it scares it
-    /// back to the start.</summary>
     public class CamelRoad : CharacterController
     {
         public float ThreatRadius = 1.5f;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>A dragon that flies from its start to its destination; one of the DROP_BOXES kind shows its boxes.</summary>
     public class Dragon : CharacterController
     {
         public enum DragonType

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>An altar's state mark: broken (to repair), blocked (silenced) or working.</summary>
     public class AltarIndicator : MonoBehaviour
     {
         [SerializeField] private GameObject _brokenMark;

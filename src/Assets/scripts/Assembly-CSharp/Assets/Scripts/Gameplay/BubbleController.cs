@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 namespace game
 {
-    /// <summary>The level's info bubble: shown over a position with a title, hidden again.</summary>
     public class BubbleController : MonoBehaviour
     {
         [SerializeField] private GameObject _bubble;

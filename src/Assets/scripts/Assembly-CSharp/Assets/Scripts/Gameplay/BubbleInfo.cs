@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>What a bubble shows: a title at a position, and the resources an object gives and asks for.</summary>
     public class BubbleInfo
     {
         public BubbleInfo(string title, Vector3 position, Sprite icon, string description, ResourceList incomeRes,

@@ -7,7 +7,6 @@ using UnityEngine.Events;
 
 namespace game
 {
-    /// <summary>The level: its resource stock, its start and finish, the danger on its road, its prefabs.</summary>
     public class CLevelController : MonoBehaviour
     {
         private const float DangerSignTime = 2f;
@@ -75,7 +74,6 @@ namespace game
             OnResourceCountChange.Invoke();
         }
 
-        /// <summary>The resources come from a place of the level (where the game shows them fly in).</summary>
         public void AddResources(ResourceList resources, Vector3 position)
         {
             AddResources(resources);
@@ -107,7 +105,6 @@ namespace game
             return true;
         }
 
-        /// <summary>Shows the danger sign over the point that blocks the way for a while.</summary>
         public void ShowDanger(Point point)
         {
             if (_dangerSign == null || point == null)
@@ -141,7 +138,6 @@ namespace game
             return FindObjectsOfType<InteractableObject>(includeInactive).Where(io => io.Tag == tag).ToList();
         }
 
-        /// <summary>An objective is complete: the level is finished once all of them are.</summary>
         internal void OnObjectiveCompleted()
         {
             if (_finished || FindObjectsOfType<CObjective>().Any(o => !o.IsCompleted))

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 namespace game
 {
-    /// <summary>A bar filled from 0 to 1.</summary>
     public class CProgressBar : MonoBehaviour
     {
         [SerializeField] private Image _bar;
@@ -41,7 +40,6 @@ namespace game
             }
         }
 
-        /// <summary>Fills the bar from startValue to full over the time, then calls onComplete.</summary>
         public void StartFilling(float time, float startValue, Action onComplete)
         {
             if (_filling != null)

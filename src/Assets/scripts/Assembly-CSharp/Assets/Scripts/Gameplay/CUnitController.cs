@@ -6,7 +6,6 @@ using UnityEngine.Events;
 
 namespace game
 {
-    /// <summary>The level's workers and active enemies, and the orders waiting for a free worker.</summary>
     public class CUnitController : MonoBehaviour
     {
         private static CUnitController _instance;
@@ -20,7 +19,6 @@ namespace game
 
         public static CUnitController Instance => _instance ? _instance : _instance = FindObjectOfType<CUnitController>();
 
-        /// <summary>Where the workers live: the road point at the door.</summary>
         public Point DoorPoint => CWaypoints.Instance.GetNearPoint(_door != null ? _door.position : transform.position);
 
         public ResourcesDropPoint BaseResourceDropPoint =>
@@ -38,7 +36,6 @@ namespace game
             DispatchOrders();
         }
 
-        /// <summary>A working building that takes the bag's resources, else the base.</summary>
         public ResourcesDropPoint GetResourceDropPoint(ResourceList bag)
         {
             var building = FindObjectsOfType<YankeeBuilding>().FirstOrDefault(b => !b.IsBlocked && b.CanTakeResources(bag));
@@ -130,7 +127,6 @@ namespace game
             return GetActiveEnemies().FindAll(e => InZone(e.CharacterController.transform.position, center, radius));
         }
 
-        /// <summary>Hands the order to a free worker of the target's type, or keeps it until one is free.</summary>
         public void AddWorkerTarget(IWorkerTarget target)
         {
             if (!_orders.Contains(target))

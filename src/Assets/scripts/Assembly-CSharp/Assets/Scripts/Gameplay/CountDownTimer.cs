@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 namespace game
 {
-    /// <summary>Counts a time down (the image empties; reversed, it fills) and tells when it is over.</summary>
     public class CountDownTimer : MonoBehaviour
     {
         public UnityEvent OnTimerComplete = new UnityEvent();

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Utils
 {
-    /// <summary>The circle around a place under the mouse: green where it can be used, red where not.</summary>
     public class HitCircle : MonoBehaviour
     {
         [SerializeField] private SpriteRenderer _circle;

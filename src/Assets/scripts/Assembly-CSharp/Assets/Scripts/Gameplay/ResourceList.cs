@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>Counts of resources, each resource known by its sprite.</summary>
     [Serializable]
     public class ResourceList : Dictionary<Sprite, int>
     {

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>Gives its award: progress toward a collectable one, else the award itself.</summary>
     public class AwardsInterface : MonoBehaviour
     {
         public AwardInfo Award;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>A level objective: complete when all its sub-objectives (on it and its children) are.</summary>
     public class CObjective : MonoBehaviour
     {
         private CSubObjective[] _subObjectives = new CSubObjective[0];

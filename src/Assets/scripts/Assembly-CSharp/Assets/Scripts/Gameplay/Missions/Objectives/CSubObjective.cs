@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>A part of an objective that counts down to its completion.</summary>
     public abstract class CSubObjective : MonoBehaviour
     {
         private CObjective _objective;
