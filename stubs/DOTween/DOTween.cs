@@ -66,7 +66,6 @@ namespace DG.Tweening
             }
         }
 
-        /// <summary>Moves the tween to a time since its start; true once it is complete.</summary>
         internal bool Goto(float position)
         {
             if (!_started)

@@ -62,7 +62,6 @@ namespace UnityEngine
 
         static Resources() => EngineLoop.ResetHooks += Registered.Clear;
 
-        /// <summary>The host's assets: what Load returns for a path (a prefab, a config).</summary>
         public static void Register(string path, Object asset) => Registered[path] = asset;
 
         public static Object Load(string path)

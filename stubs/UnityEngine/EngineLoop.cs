@@ -25,7 +25,6 @@ namespace UnityEngine
         /// <summary>Errors and exceptions logged while scripts ran (Unity logs them and goes on).</summary>
         public static readonly List<string> Errors = new List<string>();
 
-        /// <summary>Plays one frame of dt seconds (scaled by Time.timeScale).</summary>
         public static void Step(float dt = 1f / 60f)
         {
             Time.Advance(dt);
@@ -54,13 +53,11 @@ namespace UnityEngine
             load?.Invoke();
         }
 
-        /// <summary>Plays frames of dt seconds until the given time has passed.</summary>
         public static void Play(float seconds, float dt = 0.05f)
         {
             for (var t = 0f; t < seconds - 1e-4f; t += dt) Step(dt);
         }
 
-        /// <summary>The host's focus change: OnApplicationFocus on every behaviour.</summary>
         public static void ApplicationFocus(bool focus)
         {
             foreach (var b in Behaviours.ToList())
@@ -69,7 +66,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object and clears time, assets and scenes: a fresh engine.</summary>
         public static void Reset()
         {
             foreach (var go in GameObjects.ToList()) DestroyNow(go);
@@ -85,8 +81,6 @@ namespace UnityEngine
             ResetHooks?.Invoke();
         }
 
-        /// <summary>What Unity does at start: calls the game's [RuntimeInitializeOnLoadMethod] methods, those before the
-        /// scene load first.</summary>
         public static void RunInitializeOnLoadMethods(Assembly game)
         {
             var methods = game.GetTypes()
@@ -97,7 +91,6 @@ namespace UnityEngine
             foreach (var (method, _) in methods) method.Invoke(null, null);
         }
 
-        /// <summary>A prefab: an object that is an asset, not in the scene; its scripts run only in its copies.</summary>
         public static GameObject NewPrefab(string name)
         {
             var go = new GameObject(name) {assetRoot = true};
@@ -109,8 +102,6 @@ namespace UnityEngine
             if (component is MonoBehaviour b) Behaviours.Add(b);
             if (component is Animator a) Animators.Add(a);
         }
-
-        // ---------------- messages ----------------
 
         internal static object Send(Object target, string message, object[] args = null)
         {
@@ -148,8 +139,6 @@ namespace UnityEngine
             Errors.Add(e.ToString());
             Console.Error.WriteLine(e);
         }
-
-        // ---------------- activation ----------------
 
         internal static List<(GameObject go, bool active)> ActiveStates(GameObject root)
         {
@@ -223,8 +212,6 @@ namespace UnityEngine
             PendingStarts.RemoveAll(b => b.destroyed || b.started);
         }
 
-        // ---------------- destroy ----------------
-
         internal static void ScheduleDestroy(Object obj, float time) => PendingDestroys.Add((obj, time));
 
         private static void FlushDestroys()
@@ -271,8 +258,6 @@ namespace UnityEngine
             if (c is Animator a) Animators.Remove(a);
             c.destroyed = true;
         }
-
-        // ---------------- coroutines ----------------
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {

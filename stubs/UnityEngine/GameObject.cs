@@ -96,7 +96,6 @@ namespace UnityEngine
             return component;
         }
 
-        /// <summary>Unity's SendMessage: calls the method by name on every MonoBehaviour of this object.</summary>
         public void SendMessage(string methodName, object value = null)
         {
             foreach (var behaviour in components.OfType<MonoBehaviour>().ToList())

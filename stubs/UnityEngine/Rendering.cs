@@ -257,7 +257,6 @@ namespace UnityEngine
 
     public sealed class AudioSource : Behaviour
     {
-        /// <summary>Every clip this source played, in order.</summary>
         public readonly List<AudioClip> PlayedClips = new List<AudioClip>();
 
         public AudioClip clip { get; set; }

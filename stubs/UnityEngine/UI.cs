@@ -44,7 +44,6 @@ namespace UnityEngine.UI
     {
         private Material _material;
 
-        /// <summary>The material the UI draws with when none is set.</summary>
         public static Material defaultGraphicMaterial { get; } = new Material(Shader.Find("UI/Default"));
 
         public virtual Color color { get; set; } = Color.white;
