@@ -152,7 +152,9 @@ public class EnemyTests : GameTest
 
         var bear = MakeObject("bear", new Vector3(8f, 0f), State("bear", 1f));
         bear.DangerWeight = 1;
-        Assert.True(System.Threading.Tasks.Task.Run(() => Play(2f)).Wait(10000), "the patrol spins without a frame");
+        var patrol = new System.Threading.Thread(() => Play(2f)) {IsBackground = true};
+        patrol.Start();
+        Assert.True(patrol.Join(10000), "the patrol spins without a frame");
         Assert.Equal(10f, enemy.transform.position.x);
         bear.DangerWeight = 0;
         Play(5f);
