@@ -211,6 +211,30 @@ public class BootTests : GameTest
     }
 
     [Fact]
+    public void B8_with_rollback_only_a_finished_state_entered_again_counts_again()
+    {
+        Level();
+        InteractableObject Tree() => MakeObject("tree", Vector3.zero, State("seed", 1f), State("tree", 1f), State("stump", 1f));
+        InteractableObject a = Tree(), b = Tree();
+        var goal = new GameObject("goal").AddComponent<CObjective>().gameObject.AddComponent<CSubObjectiveStateFinished>();
+        goal.TargetStateName = "tree";
+        goal.CanRollback = true;
+        goal.TargetObjects.AddRange(new[] {a, b});
+        Play(0.1f);
+        void Finish(InteractableObject io, int states = 1)
+        {
+            for (var i = 0; i < states; i++) io.StatesApi.AddCurrentTransitionProgress(1f);
+        }
+
+        Finish(a, 2);
+        a.StatesApi.SetStateByName("tree");
+        Finish(b, 2);
+        Assert.False(goal.IsCompleted);
+        Finish(a);
+        Assert.True(goal.IsCompleted);
+    }
+
+    [Fact]
     public void Award_progress_completes_the_award_once_it_reaches_its_amount()
     {
         var game = Boot();

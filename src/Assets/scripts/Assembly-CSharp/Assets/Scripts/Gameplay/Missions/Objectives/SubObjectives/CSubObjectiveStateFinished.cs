@@ -14,6 +14,8 @@ namespace game {
 
         public bool CanRollback;
 
+        private readonly HashSet<StateData> _finishedStates = new HashSet<StateData>();
+
         public override int InEditorCounter => TargetCount > 0 ? TargetCount : TargetObjects.Count;
 
         public override void Init(CObjective cObjective) {
@@ -23,7 +25,7 @@ namespace game {
                 targetObject.StatesApi.OnStateTransitionStarted.AddListener(OnStateTransitionStarted);
                 if (CanRollback) {
                     targetObject.StatesApi.OnNewCurrentState.AddListener(stateInfo => {
-                        if (stateInfo.State.StateName == TargetStateName) {
+                        if (stateInfo.State.StateName == TargetStateName && _finishedStates.Remove(stateInfo.State)) {
                             IncreaseCounter();
                         }
                     });
@@ -36,6 +38,7 @@ namespace game {
                 return;
             }
             transition.OnTransitionFinished.AddListener(_ => {
+                _finishedStates.Add(transition.State);
                 DecreaseCounter();
                 if (Counter == 0) {
                     Complete();
