@@ -62,6 +62,27 @@ public class LevelSystemsTests : GameTest
     }
 
     [Fact]
+    public void L1_RemovingTheActiveWeather_KeepsTheCycleOrder_AndTheOnlyOneEndsForDay()
+    {
+        var weather = Weather(W(WeatherTypes.BREAK), W(WeatherTypes.DAY), W(WeatherTypes.MOON));
+        var seen = new List<WeatherTypes>();
+        weather.OnWeatherChange.AddListener(seen.Add);
+        Play(0.5f);
+        weather.RemoveBreakWeather();
+        Play(1.5f);
+        Assert.Equal(new[] {WeatherTypes.BREAK, WeatherTypes.DAY, WeatherTypes.MOON}, seen);
+
+        var drought = W(WeatherTypes.DROUGHT);
+        weather = Weather(drought);
+        var ended = 0;
+        drought.ActivationEvents.OnDisable.AddListener(() => ended++);
+        Play(0.5f);
+        weather.RemoveDroughtWeather();
+        Play(0.5f);
+        Assert.Equal((WeatherTypes.DAY, 1), (weather.ActiveWeather, ended));
+    }
+
+    [Fact]
     public void L2_WeatherActivationProcessor_TogglesItsEventsWithTheWeather()
     {
         Weather(W(WeatherTypes.MOON), W(WeatherTypes.MOON), W(WeatherTypes.DAY));

@@ -50,14 +50,22 @@ namespace game
             {
                 if (w.Type == targetWeather)
                 {
-                    if (w.Type == _activeWeather.Type)
+                    if (w.Type == _activeWeather.Type && _weathers.Count > 1)
                     {
                         this.SkipCurrentWeather();
                         StartCoroutine(DoAfterDelay(() => RemoveWeather(targetWeather), 0.1f));
                     }
                     else
                     {
+                        if (_weathers.IndexOf(w) < _currentWeatherIndex)
+                            _currentWeatherIndex--;
                         _weathers.Remove(w);
+                        if (w.Type == _activeWeather.Type)
+                        {
+                            if (_weatherCoroutine != null)
+                                StopCoroutine(_weatherCoroutine);
+                            SetDayWeather();
+                        }
                         return;
                     }
                 }
@@ -107,7 +115,7 @@ namespace game
             {
                 case 0: return;
                 case 1: SetWeather(_weathers[_currentWeatherIndex]); return;
-                default: StartCoroutine(WeatherCoroutine()); return;
+                default: _weatherCoroutine = StartCoroutine(WeatherCoroutine()); return;
             }
         }
 
