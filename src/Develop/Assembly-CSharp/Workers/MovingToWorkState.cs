@@ -57,7 +57,7 @@ namespace game
         private void OnRoadDangerChange()
         {
             //still called when character destroyed
-            if (_worker == null || _target == null)
+            if (_worker as Object == null || _target as Object == null)
             {
                 return;
             }
