@@ -45,6 +45,9 @@ public class WorkerLoopTests : GameTest
         Assert.Equal("stump", tree.CurrentStateData.StateName);
         Assert.Equal(typeof(HomeIdleState), StateOf(worker.CharacterController));
         Assert.Equal(worker.HomePoint, worker.CharacterController.CurrentRoadPoint);
+        Object.Destroy(CWaypoints.Instance.gameObject);
+        EngineLoop.Step();
+        Assert.Null(tree.RoadPoint);
     }
 
     [Fact]

@@ -46,7 +46,11 @@ namespace game
         {
             if (_soundManager == null)
             {
-                _soundManager = GetComponent<SoundManager>() ?? gameObject.AddComponent<SoundManager>();
+                _soundManager = GetComponent<SoundManager>();
+                if (_soundManager == null)
+                {
+                    _soundManager = gameObject.AddComponent<SoundManager>();
+                }
             }
 
             return _soundManager;

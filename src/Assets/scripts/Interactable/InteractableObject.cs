@@ -46,7 +46,8 @@ namespace Interactable
             get
             {
                 var from = _workPoint != null ? _workPoint.position : transform.position;
-                if (_roadPoint == null || from != _roadPointFrom || !CWaypoints.Instance.Points.Contains(_roadPoint))
+                if (_roadPoint == null || from != _roadPointFrom || CWaypoints.Instance == null ||
+                    !CWaypoints.Instance.Points.Contains(_roadPoint))
                 {
                     _roadPointFrom = from;
                     _roadPoint = CWaypoints.Instance != null ? CWaypoints.Instance.GetNearPoint(from) : null;
@@ -77,7 +78,11 @@ namespace Interactable
             {
                 if (_workerController == null)
                 {
-                    _workerController = GetComponent<WorkerController>() ?? gameObject.AddComponent<WorkerController>();
+                    _workerController = GetComponent<WorkerController>();
+                    if (_workerController == null)
+                    {
+                        _workerController = gameObject.AddComponent<WorkerController>();
+                    }
                 }
 
                 return _workerController;
