@@ -100,6 +100,10 @@ public class QuestTests : GameTest
         gongs[1].StatesApi.NextState();
         Play(1.5f);
         Assert.Equal("open", door.CurrentStateData.StateName);
+
+        gongs[0].ResetMe();
+        gongs[0].StatesApi.NextState();
+        Assert.Equal("open", door.CurrentStateData.StateName);
     }
 
     [Fact]

@@ -23,8 +23,9 @@ namespace game {
         }
 
         void OnQuestObjectActivated(InteractableObject activatedObject) {
+            if (_questProgress.Count == QuestInteractions.Count) return;
             _questProgress.Add(activatedObject);
-            if (_questProgress.Count == 1) return;
+            if (_questProgress.Count == 1 && QuestInteractions.Count > 1) return;
 
             for (int index = 0; index < _questProgress.Count; index++) {
                 if (_questProgress[index] != QuestInteractions[index]) {
