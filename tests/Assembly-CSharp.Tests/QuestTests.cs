@@ -279,7 +279,7 @@ public class QuestTests : GameTest
 
         Assert.True(result.gameObject.activeSelf);
         Assert.Equal(20, result.Data.Score);
-        Assert.Equal(3, result.Data.Medal);
+        Assert.Equal((3, MINIGAME_TYPE.MG_DANCING_BATTLE), (result.Data.Medal, result.Data.Type));
         result.gameObject.SetActive(false);
         Play(3f);
         Assert.False(result.gameObject.activeSelf);

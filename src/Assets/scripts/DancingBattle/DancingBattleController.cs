@@ -79,7 +79,7 @@ public class DancingBattleController : MonoBehaviour
         {
             yield return null;
         }
-        string helpPanelFlagID = "potioncraft-firsttime-tutorial";
+        string helpPanelFlagID = "dancingbattle-firsttime-tutorial";
         if (!gameController.Profile.HasFlag(helpPanelFlagID))
         {
             gameController.Profile.SetFlag(helpPanelFlagID);
@@ -222,7 +222,7 @@ public class DancingBattleController : MonoBehaviour
             Medal = CalcMedal(),
             Counter1 = settings.Stages.Count(s => s.StageCompleted),
             Win = win,
-            Type = MINIGAME_TYPE.MG_POTIONCRAFT
+            Type = MINIGAME_TYPE.MG_DANCING_BATTLE
         };
 
         resultPanel.Show(gData);

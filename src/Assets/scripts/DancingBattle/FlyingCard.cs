@@ -36,14 +36,14 @@ public class FlyingCard : MonoBehaviour
             return;
         }
 
-        GetComponent<BoxCollider2D>().enabled = false;
-
         var targetCard = dancingBattleController.GetCurrentTargetCard();
         
         if (targetCard == null)
         {
             return;
         }
+
+        GetComponent<BoxCollider2D>().enabled = false;
 
         transform.DOKill();
         transform.parent = targetCard.parent;
