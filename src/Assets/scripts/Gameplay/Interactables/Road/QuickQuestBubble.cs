@@ -106,10 +106,9 @@ public class QuickQuestBubble : MonoBehaviour
     {
         var resources = questToShow.requiredResources;
         ClearLines();
-        if (resources.Count == 0) return;
 
         var index = 0;
-        NeedRow.SetActive(true);
+        NeedRow.SetActive(resources.Count > 0);
         foreach (var res in resources)
         {
             SetResource(_needTexts[index], _needImages[index], res,

@@ -26,6 +26,9 @@ public class InteractableObjectMoveHelper : MonoBehaviour
         var moveDistance = ((Vector2) delta).magnitude;
         if (moveDistance <= float.Epsilon)
         {
+            io.DangerWeight = 1;
+            io.EnableInteracation();
+            _moveCoroutine = null;
             yield break;
         }
 
@@ -53,6 +56,7 @@ public class InteractableObjectMoveHelper : MonoBehaviour
         io.DangerWeight = 1;
         io.EnableInteracation();
         game.CLevelController.Instance.ChangeDanger();
+        _moveCoroutine = null;
     }
 
     private void OnDrawGizmosSelected()

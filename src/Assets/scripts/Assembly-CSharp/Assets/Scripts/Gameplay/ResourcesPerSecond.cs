@@ -46,14 +46,15 @@ namespace game {
             }
             _timePassed += Time.deltaTime;
             if (_timePassed >= Period) {
-                _levelController.AddResources(new ResourceList { { ResSprite, ResCount } }, transform.position);
+                var count = IsLimited ? Mathf.Min(ResCount, _currentResLimit) : ResCount;
+                _levelController.AddResources(new ResourceList { { ResSprite, count } }, transform.position);
                 if (AwardCollectableType != AwardCollectableType.NONE) {
-                    GameController.Instance.GetAwardsController().AddAwardCollectableProgress(AwardCollectableType, ResCount);
+                    GameController.Instance.GetAwardsController().AddAwardCollectableProgress(AwardCollectableType, count);
                 }
                 
                 _timePassed = 0;
                 if (IsLimited) {
-                    _currentResLimit -= ResCount;
+                    _currentResLimit -= count;
                     if (_currentResLimit <= 0) {
                         Exhaust();
                     }
