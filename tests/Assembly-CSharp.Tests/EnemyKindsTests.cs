@@ -233,19 +233,21 @@ public class EnemyKindsTests : GameTest
         Set(level, "_bonusesController", level.gameObject.AddComponent<BonusesController>());
         Set(level.BonusesController, "_succubusAnimationPause", 1f);
         Enemy<Succubus>(2.5f, 3).CharmCastingTime = 1f;
+        var shielded = Working(4f);
+        shielded.CharacterController.ApplyEffect(new ShieldEffect(shielded.CharacterController, 60f));
         var worker = Working(4f);
         Play(4.5f);
         var succubus = Spawned<Succubus>();
         Assert.Equal(typeof(SuccubusCastCharm), S(succubus));
         Play(1f);
         Assert.Equal(typeof(WorkerCharmedState), S(worker));
-        Assert.Empty(CUnitController.Instance.GetWorkers());
+        Assert.Single(CUnitController.Instance.GetWorkers());
         Play(3.5f);
 
         Assert.False(succubus.gameObject.activeSelf);
         Assert.Equal(typeof(IdleState), S(worker));
         Assert.True(worker.transform.position.x > 7f);
-        Assert.Single(CUnitController.Instance.GetWorkers());
+        Assert.Equal(2, CUnitController.Instance.GetWorkers().Count);
     }
 
     [Fact]

@@ -52,8 +52,8 @@ namespace game
         {
             while (true)
             {
-                var firstWorker = _succubus.GetVisibleWorkersWithInterface<IScare>().FirstOrDefault();
-                if (firstWorker != null && (firstWorker as IScare).CanBeScared)
+                var firstWorker = _succubus.GetVisibleWorkersWithInterface<IScare>().FirstOrDefault(w => (w as IScare).CanBeScared);
+                if (firstWorker != null)
                 {
                     _succubus.StateMachine.SetState(new SuccubusCastCharm(_succubus, firstWorker));
                     yield break;
