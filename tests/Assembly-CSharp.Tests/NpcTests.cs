@@ -168,9 +168,9 @@ public class NpcTests : GameTest
         Assert.Equal(At(6f), pig.transform.position);
         Assert.Equal(At(6f), sheep.transform.position);
         Assert.Equal(typeof(StandIdleState), StateOf(idle));
-        Play(3f);
+        Play(2.6f);
         Assert.Equal(At(2f), pig.transform.position);
-        Play(4f);
+        Play(4.4f);
         Assert.Equal(At(2f), sheep.transform.position);
 
         Click(pig);

@@ -37,7 +37,7 @@ public class VisualsTests : GameTest
         Play(1f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("idle"));
         Assert.InRange(cow.transform.position.x, 1.8f, 2f);
-        Play(3f);
+        Play(2f);
         Assert.InRange(cow.transform.position.x, 0f, 0.2f);
     }
 

@@ -51,10 +51,9 @@ namespace game
                         _inverseMoveDirection = !_inverseMoveDirection;
                     }
 
-                    if (_currentMoveIndex >= _movePoints.Count)
+                    if (_currentMoveIndex == _movePoints.Count - 1)
                     {
                         _inverseMoveDirection = !_inverseMoveDirection;
-                        _currentMoveIndex--;
                     }
                 }
                 else if (_moveSettings.MoveType == NpcMoveType.CIRCLE)

@@ -53,10 +53,9 @@ public class Animals : MonoBehaviour
 				{
 					_inverseMoveDirection = !_inverseMoveDirection;
 				}
-				if (_currentMoveIndex >= _movePoints.Count)
+				if (_currentMoveIndex == _movePoints.Count - 1)
 				{
 					_inverseMoveDirection = !_inverseMoveDirection;
-					_currentMoveIndex--;
 				}
 			}
 			else if (MoveType == ANIMAL_MOVE_TYPE.CONVEYOR)
@@ -106,7 +105,7 @@ public class Animals : MonoBehaviour
 			return;
 		}
 		
-		_lastRotationCoroutine = StartCoroutine(SmoothRotation(transform.rotation, _startRotation * CommonIncludes.DirectionByVector2(_direction)));
+		_lastRotationCoroutine = StartCoroutine(SmoothRotation(_animator.transform.rotation, _startRotation * CommonIncludes.DirectionByVector2(_direction)));
 	}
 	
 	IEnumerator SmoothRotation(Quaternion fromRot, Quaternion toRot)
