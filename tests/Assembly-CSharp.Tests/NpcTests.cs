@@ -177,6 +177,10 @@ public class NpcTests : GameTest
         Assert.Equal(typeof(StandIdleState), StateOf(pig));
         pig.InteractableObject.CancelInteraction();
         Assert.Equal(typeof(NpcWaypointsMoveBehavior), StateOf(pig));
+        var handlers = pig.InteractableObject.HandleInteractionDelegates.Count;
+        pig.Reset();
+        Assert.Equal(handlers, pig.InteractableObject.HandleInteractionDelegates.Count);
+        Assert.Equal(2, Get<List<Point>>(pig, "_moveWaypoints").Count);
     }
 
     [Fact]

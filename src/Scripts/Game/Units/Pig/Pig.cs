@@ -13,9 +13,12 @@ namespace game
 
         private void Start()
         {
+            _moveWaypoints.Clear();
             GetComponent<Graph>().Points.ForEach(p =>
                 _moveWaypoints.Add(CWaypoints.Instance.GetNearPoint(transform.TransformPoint(p.Point))));
             InteractableObject = GetComponent<Interactable.InteractableObject>();
+            InteractableObject.HandleInteractionDelegates.Remove(OnHandleInteraction);
+            InteractableObject.CancelInteractionDelegates.Remove(OnCancelInteraction);
             InteractableObject.HandleInteractionDelegates.Add(OnHandleInteraction);
             InteractableObject.CancelInteractionDelegates.Add(OnCancelInteraction);
             StateMachine.SetState(new NpcWaypointsMoveBehavior(this, _moveWaypoints, MoveSettings));
