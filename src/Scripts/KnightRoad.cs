@@ -81,7 +81,7 @@ namespace game {
                 _timePassed += Time.deltaTime;
             }
 
-            if (_isTimeoutActive && _timePassed >= _caravanTimeout && _caravansCount > 0) {
+            if (_isTimeoutActive && _timePassed >= _caravanTimeout) {
                 _isTimeoutActive = false;
                 _timePassed = 0;
                 

@@ -297,6 +297,8 @@ public class NpcTests : GameTest
         Assert.True(image.activeSelf);
         Assert.Equal(typeof(MoveToPointState), StateOf(squirrel));
         Assert.True(knight.transform.position == At(1f));
+        Play(20f);
+        Assert.Equal(typeof(InvisibleDisabledState), StateOf(knight));
     }
 
     [Fact]
