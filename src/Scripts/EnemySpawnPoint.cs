@@ -97,6 +97,7 @@ namespace game
             if (_spawnCoroutine != null)
             {
                 StopCoroutine(_spawnCoroutine);
+                if (SpawnAnimator != null) SpawnAnimator.GetComponent<AnimationCallback>().CallbackEvent.RemoveListener(SpawnEnemy);
             }
 
             _spawnerStopped = true;
@@ -159,6 +160,7 @@ namespace game
                 if (_spawnCoroutine != null)
                 {
                     StopCoroutine(_spawnCoroutine);
+                    if (SpawnAnimator != null) SpawnAnimator.GetComponent<AnimationCallback>().CallbackEvent.RemoveListener(SpawnEnemy);
                 }
 
                 _activeEnemies.ForEach(e => e.MoveBackToSpawnPoint());
@@ -196,6 +198,7 @@ namespace game
             if (SpawnAnimator != null)
             {
                 var animationCallback = SpawnAnimator.GetComponent<AnimationCallback>().CallbackEvent;
+                animationCallback.RemoveListener(SpawnEnemy);
                 animationCallback.AddListener(SpawnEnemy);
 
                 SpawnAnimator.Play("Spawn");

@@ -119,6 +119,18 @@ public class EnemyTests : GameTest
         summoned.DealDamage(100f);
         Play(1.5f);
         Assert.True(summoned == null);
+
+        var portal = Spawner(1, 1f, 5, 3);
+        portal.SpawnAnimator = portal.gameObject.AddComponent<Animator>();
+        var callback = portal.gameObject.AddComponent<AnimationCallback>();
+        portal.StartSpawnJob();
+        portal.StartSpawnJob();
+        Play(0.5f);
+        callback.Callback();
+        Assert.Single(Enemies);
+        portal.StopSpawnJob();
+        callback.Callback();
+        Assert.Single(Enemies);
     }
 
     [Fact]
