@@ -505,6 +505,8 @@ public class WorkerAfflictionTests : GameTest
     public void S6_ScareZoneSpell_scares_the_workers_in_its_zone()
     {
         var (a, b) = Two();
+        var c = Out(2f);
+        new GameObject("bare") {transform = {position = new Vector3(2f, 0f)}}.AddComponent<ScareZoneSpell>();
         var zone = Child(MakeObject("ent", new Vector3(7f, 0f)), "zone");
         zone.SetActive(false);
         var spell = zone.AddComponent<ScareZoneSpell>();
@@ -518,6 +520,7 @@ public class WorkerAfflictionTests : GameTest
         Assert.Equal(2, scared);
         Assert.Equal(typeof(ScaredState), S(a));
         Assert.Equal(typeof(ScaredState), S(b));
+        Assert.Equal(typeof(ScaredState), S(c));
     }
 
     [Fact]

@@ -48,7 +48,7 @@ namespace game
         // Update is called once per frame
         void Update()
         {
-            _uc.GetWorkersInZone(BorderRenderer.transform.position, ZoneRadius, E_PEOPLE_TYPE.E_WORKER)
+            _uc.GetWorkersInZone((BorderRenderer != null ? BorderRenderer.transform : transform).position, ZoneRadius, E_PEOPLE_TYPE.E_WORKER)
                 .ForEach(worker =>
                 {
                     if (IsEnt)
