@@ -86,6 +86,11 @@ public class VisualsTests : GameTest
             Assert.InRange(Vector3.Distance(from, bird.transform.position), 0.45f, 0.55f);
             Assert.Equal(-20f, bird.transform.position.z);
         }
+
+        var loop = Add<Interpolation>();
+        loop.StartInterpolating(new[] {Vector3.zero, new Vector3(2, 0), new Vector3(1, 2), Vector3.zero}, new[] {1f, 1f, 1f});
+        EngineLoop.Step(0.05f);
+        Assert.InRange(loop.CurentSpeed.y / loop.CurentSpeed.x, -2.1f, -1.9f);
     }
 
     [Fact]

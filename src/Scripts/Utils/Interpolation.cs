@@ -53,7 +53,7 @@ public class Interpolation : MonoBehaviour
         {
             var startDistance = (dots[1] - dots[0]).magnitude;
             var dist_0add1 = prevDistance + startDistance;
-            var CoefLugraneg = dots[2] - dots[dots.Length - 2];
+            var CoefLugraneg = dots[1] - dots[dots.Length - 2];
             AllDots[AllDots.Length - 2] = dots[0] - prevDistance / dist_0add1 * CoefLugraneg;
             AllDots[1] = dots[0] + startDistance / dist_0add1 * CoefLugraneg;
         }
