@@ -220,7 +220,7 @@ public class VisualsTests : GameTest
         EngineLoop.Step();
         Assert.True(new Vector3(-2.5f, 2.5f, 1) == image.transform.localScale);
 
-        image.sprite = Wood;
+        image.sprite = new Sprite {name = "icon_potion_2"};
         EngineLoop.Step();
         Assert.True(new Vector3(-1, 1, 1) == image.transform.localScale);
     }

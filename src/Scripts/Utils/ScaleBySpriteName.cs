@@ -32,7 +32,7 @@ public class ScaleBySpriteName : MonoBehaviour
         if (sprite.name != _lastSpriteName)
         {
             _lastSpriteName = sprite.name;
-            var match = Regex.Match(_lastSpriteName, @"([-+]?[0-9]*\.?[0-9]+)");
+            var match = Regex.Match(_lastSpriteName, @":([-+]?[0-9]*\.?[0-9]+)");
             if (match.Success) _scaleFactor = Convert.ToSingle(match.Groups[1].Value, CultureInfo.InvariantCulture);
             else _scaleFactor = 1.0f;
         }
