@@ -188,7 +188,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Enemies);
         Assert.All(enemies, e => Assert.Equal(typeof(EnemyFrozenState), StateOf(e.CharacterController)));
         Assert.Equal(position, enemies[0].CharacterController.transform.position);
-        Play(1f);
+        Play(1.6f);
         Assert.Equal(2, Enemies.Count);
         Assert.All(enemies, e => Assert.Equal(typeof(EnemyPatrolState), StateOf(e.CharacterController)));
     }

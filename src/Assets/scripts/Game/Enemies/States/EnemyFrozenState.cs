@@ -30,7 +30,7 @@ namespace game
             var maxTime = 3.0f;
             var passedTime = 0.0f;
 
-            while (_enemy.CharacterController.Animator.GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f &&
+            while (iceblock.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime < 1.0f &&
                    passedTime <= maxTime)
             {
                 passedTime += Time.deltaTime;
