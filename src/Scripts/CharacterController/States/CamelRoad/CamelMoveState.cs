@@ -45,7 +45,7 @@ namespace game {
                 else {
                     _camelRoad.CurrentWaypointIndex++;
                     yield return _camelRoad.MoveToPoint(nearPoint,
-                        _camelRoad.CurrentWaypointIndex != _camelRoad.MoveWaypoints.Count + 1);
+                        _camelRoad.CurrentWaypointIndex != _camelRoad.MoveWaypoints.Count - 1);
                 }
             }
             
