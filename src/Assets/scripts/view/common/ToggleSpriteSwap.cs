@@ -12,6 +12,7 @@ public class ToggleSpriteSwap : Toggle
     {
         base.Start();
         _stateOffSprite = image.sprite;
+        image.sprite = isOn ? StateOnSprite : _stateOffSprite;
 
         onValueChanged.AddListener(delegate (bool val)
         {
