@@ -30,6 +30,7 @@ namespace game
                     markParticlesPool.Add(Instantiate(particlesToMark, t.transform));
             }
             
+            StopAllCoroutines();
             StartCoroutine(MarkRefillRoutine());
         }
 
