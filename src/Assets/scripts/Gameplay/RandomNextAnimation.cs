@@ -29,7 +29,7 @@ public class RandomNextAnimation : StateMachineBehaviour
     {
         if (count <= 0) return;
         var p = Random.Range(0, probabilitiesSum[count - 1]);
-        var index = 0;
+        var index = count - 1;
         for (var i = 0; i < count; i++)
         {
             if (!(p < probabilitiesSum[i])) continue;

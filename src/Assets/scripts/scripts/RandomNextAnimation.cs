@@ -40,7 +40,7 @@ namespace game
             }
 
             float rand = Random.Range(0f, _probabilitiesSum[_count - 1]);
-            int idx = 0;
+            int idx = _count - 1;
             for (int i = 0; i < _count; i++)
             {
                 if (rand < _probabilitiesSum[i])
