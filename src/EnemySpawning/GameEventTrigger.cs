@@ -36,7 +36,7 @@ namespace game
             {
                 TargetObject.StatesApi.OnNewCurrentState.AddListener(info =>
                 {
-                    if (info.State.StateName == TargetState)
+                    if (this != null && info.State.StateName == TargetState)
                     {
                         Activate();
                     }
