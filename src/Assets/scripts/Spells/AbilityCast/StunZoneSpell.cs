@@ -44,6 +44,11 @@ namespace game
             }
         }
 
+        private void OnDisable()
+        {
+            if (CLevelController.Instance != null) CLevelController.Instance.OnLevelStarted.RemoveListener(StartSpellCycle);
+        }
+
         private void StartSpellCycle()
         {
             if (_spellCycleCoroutine != null)
