@@ -119,6 +119,18 @@ public class EnemyTests : GameTest
         summoned.DealDamage(100f);
         Play(1.5f);
         Assert.True(summoned == null);
+
+        var portal = Spawner(1, 1f, 5, 3);
+        portal.SpawnAnimator = portal.gameObject.AddComponent<Animator>();
+        var callback = portal.gameObject.AddComponent<AnimationCallback>();
+        portal.StartSpawnJob();
+        portal.StartSpawnJob();
+        Play(0.5f);
+        callback.Callback();
+        Assert.Single(Enemies);
+        portal.StopSpawnJob();
+        callback.Callback();
+        Assert.Single(Enemies);
     }
 
     [Fact]
@@ -176,7 +188,7 @@ public class EnemyTests : GameTest
         Assert.Empty(Enemies);
         Assert.All(enemies, e => Assert.Equal(typeof(EnemyFrozenState), StateOf(e.CharacterController)));
         Assert.Equal(position, enemies[0].CharacterController.transform.position);
-        Play(1f);
+        Play(1.6f);
         Assert.Equal(2, Enemies.Count);
         Assert.All(enemies, e => Assert.Equal(typeof(EnemyPatrolState), StateOf(e.CharacterController)));
     }

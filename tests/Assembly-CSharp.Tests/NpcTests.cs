@@ -168,15 +168,19 @@ public class NpcTests : GameTest
         Assert.Equal(At(6f), pig.transform.position);
         Assert.Equal(At(6f), sheep.transform.position);
         Assert.Equal(typeof(StandIdleState), StateOf(idle));
-        Play(3f);
+        Play(2.6f);
         Assert.Equal(At(2f), pig.transform.position);
-        Play(4f);
+        Play(4.4f);
         Assert.Equal(At(2f), sheep.transform.position);
 
         Click(pig);
         Assert.Equal(typeof(StandIdleState), StateOf(pig));
         pig.InteractableObject.CancelInteraction();
         Assert.Equal(typeof(NpcWaypointsMoveBehavior), StateOf(pig));
+        var handlers = pig.InteractableObject.HandleInteractionDelegates.Count;
+        pig.Reset();
+        Assert.Equal(handlers, pig.InteractableObject.HandleInteractionDelegates.Count);
+        Assert.Equal(2, Get<List<Point>>(pig, "_moveWaypoints").Count);
     }
 
     [Fact]
@@ -293,6 +297,8 @@ public class NpcTests : GameTest
         Assert.True(image.activeSelf);
         Assert.Equal(typeof(MoveToPointState), StateOf(squirrel));
         Assert.True(knight.transform.position == At(1f));
+        Play(20f);
+        Assert.Equal(typeof(InvisibleDisabledState), StateOf(knight));
     }
 
     [Fact]

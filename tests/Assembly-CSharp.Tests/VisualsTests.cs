@@ -37,7 +37,7 @@ public class VisualsTests : GameTest
         Play(1f);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("idle"));
         Assert.InRange(cow.transform.position.x, 1.8f, 2f);
-        Play(3f);
+        Play(2f);
         Assert.InRange(cow.transform.position.x, 0f, 0.2f);
     }
 
@@ -86,6 +86,11 @@ public class VisualsTests : GameTest
             Assert.InRange(Vector3.Distance(from, bird.transform.position), 0.45f, 0.55f);
             Assert.Equal(-20f, bird.transform.position.z);
         }
+
+        var loop = Add<Interpolation>();
+        loop.StartInterpolating(new[] {Vector3.zero, new Vector3(2, 0), new Vector3(1, 2), Vector3.zero}, new[] {1f, 1f, 1f});
+        EngineLoop.Step(0.05f);
+        Assert.InRange(loop.CurentSpeed.y / loop.CurentSpeed.x, -2.1f, -1.9f);
     }
 
     [Fact]
@@ -215,7 +220,7 @@ public class VisualsTests : GameTest
         EngineLoop.Step();
         Assert.True(new Vector3(-2.5f, 2.5f, 1) == image.transform.localScale);
 
-        image.sprite = Wood;
+        image.sprite = new Sprite {name = "icon_potion_2"};
         EngineLoop.Step();
         Assert.True(new Vector3(-1, 1, 1) == image.transform.localScale);
     }
