@@ -19,12 +19,12 @@ namespace game
         private List<Interactable.StateData> savedStates = new List<Interactable.StateData>(); 
         private void Start()
         {
-            (GameObject.FindGameObjectsWithTag(tagToFind).ToList())
+            GameObject.FindGameObjectsWithTag(tagToFind).ToList()
                 .FindAll(obj => (obj.transform.position - transform.position).magnitude < radius)
                 .ForEach(obj =>
                 {
                     stateControllersInRadius.Add(obj.GetComponent<Interactable.StateController>());
-                    if ((bool)particlesToMark)
+                    if (particlesToMark)
                     {
                         markParticles.Add(Instantiate(particlesToMark, obj.transform));
                     }
@@ -36,7 +36,7 @@ namespace game
             {
                 Debug.LogError("Something goes wrong! check search parameters");
             }
-            if ((bool)borderRenderer)
+            if (borderRenderer)
             {
                 borderRenderer.transform.localScale = new Vector3(2 * radius / borderRenderer.sprite.bounds.size.x,
                     2 * radius / borderRenderer.sprite.bounds.size.y, 1f);
