@@ -26,8 +26,8 @@ namespace game
                 elapsedTime += Time.deltaTime;
                 var newPos = Vector3.Lerp(fromPos, basePos, elapsedTime / flyTimer);
                 _worker.CharacterController.SetCurrentPosition(newPos);
-                var newHeight = Mathf.Lerp(fromRotation.y, fromRotation.y + 1500f, elapsedTime / flyTimer) % 360f;
-                _worker.transform.rotation = Quaternion.Euler(fromRotation.x, newHeight, fromRotation.z);
+                var newAngleY = Mathf.Lerp(fromRotation.y, fromRotation.y + 1500f, elapsedTime / flyTimer) % 360f;
+                _worker.transform.rotation = Quaternion.Euler(fromRotation.x, newAngleY, fromRotation.z);
                 yield return null;
             }
 
