@@ -35,7 +35,7 @@ namespace game
             }
 
             var workTime = _target.CurrentStateData.WorkTime;
-            var tmpResouces = _target.StatesApi.CurrentStateData.Income.Resources;
+            var incomeResources = _target.StatesApi.CurrentStateData.Income.Resources;
 
             do
             {
@@ -45,7 +45,7 @@ namespace game
 
             if (transition.Finished)
             {
-                _goblin.StolenResources.AddResourceList(tmpResouces);
+                _goblin.StolenResources.AddResourceList(incomeResources);
             }
 
             _goblin.CharacterController.Animator.SetBool("IsBag", true);
@@ -55,7 +55,7 @@ namespace game
             }
 
             yield return _goblin.CharacterController.MoveToPoint(_goblin.StartPoint, true);
-            _goblin.StolenResources.RemResourceList(tmpResouces);
+            _goblin.StolenResources.RemResourceList(incomeResources);
             _goblin.StateMachine.SetState(new GoblinThiefWaitState(_goblin));
         }
 
