@@ -62,8 +62,7 @@ namespace game
                 return null;
             }
 
-            var path = FindPath(from, to, false);
-            return path?.FirstOrDefault(p => Counts(p, from, to, skipEnds) && p.Danger > 0);
+            return FindPath(from, to, false)?.FirstOrDefault(p => Counts(p, from, to, skipEnds) && p.Danger > 0);
         }
 
         public Point GetRandomFreePoint(Point from, bool ignoreDanger = false)
