@@ -59,8 +59,8 @@ namespace game
             {
                 var stateType = CharacterController.StateMachine.CurrentState.GetType();
                 return WorkerType == E_PEOPLE_TYPE.E_WORKER
-                       && !CharacterController.HasActiveEffect((typeof(InvisibilityEffect)))
-                       && !CharacterController.HasActiveEffect((typeof(ShieldEffect)))
+                       && !CharacterController.HasActiveEffect(typeof(InvisibilityEffect))
+                       && !CharacterController.HasActiveEffect(typeof(ShieldEffect))
                        && stateType != typeof(HomeIdleState)
                        && stateType != typeof(BlockedState)
                        && stateType != typeof(ScaredState)
