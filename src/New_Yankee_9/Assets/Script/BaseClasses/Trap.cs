@@ -28,12 +28,12 @@ namespace game
         {
             if (_isTrappedTriggered) return;
 
-            var guardsInZone =
+            var workersInZone =
                 CLevelController.Instance.GetUnitController()
                     .GetWorkersInZone(transform.position, ActiveRadius, E_PEOPLE_TYPE.E_WORKER);
 
-            if (guardsInZone.Count > 0)
-                TriggerTrap(guardsInZone[0]);
+            if (workersInZone.Count > 0)
+                TriggerTrap(workersInZone[0]);
         }
 
         private void TriggerTrap(IWorker worker)
