@@ -93,8 +93,7 @@ namespace UnityEngine
 
         public static GameObject NewPrefab(string name)
         {
-            var go = new GameObject(name) {assetRoot = true};
-            return go;
+            return new GameObject(name) {assetRoot = true};
         }
 
         internal static void Register(Component component)
