@@ -20,8 +20,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            var isRect = components.Contains(typeof(RectTransform));
-            transform = isRect ? new RectTransform() : new Transform();
+            transform = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
             transform.Attach(this);
             this.components.Add(transform);
             EngineLoop.GameObjects.Add(this);
