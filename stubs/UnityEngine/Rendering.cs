@@ -239,7 +239,7 @@ namespace UnityEngine
     public sealed class RectTransformUtility
     {
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) =>
-            cam == null ? (Vector2) worldPoint : (Vector2) cam.WorldToScreenPoint(worldPoint);
+            cam == null ? worldPoint : cam.WorldToScreenPoint(worldPoint);
 
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam,
             out Vector2 localPoint)
