@@ -91,7 +91,7 @@ namespace UnityEngine
 
         public void SetColor(int nameID, Color value) => values[nameID] = value;
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
-        public Color GetColor(int nameID) => values.TryGetValue(nameID, out var v) ? (Color) v : new Color(0, 0, 0, 0);
+        public Color GetColor(int nameID) => values.TryGetValue(nameID, out var v) ? (Color) v : Color.clear;
         public void SetTexture(int nameID, Texture value) => values[nameID] = value;
         public void SetFloat(int nameID, float value) => values[nameID] = value;
         public void Clear() => values.Clear();
