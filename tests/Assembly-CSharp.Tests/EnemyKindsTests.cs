@@ -164,20 +164,20 @@ public class EnemyKindsTests : GameTest
     {
         Level(6);
         Enemy<Boar>(0f, 3);
-        var ios = Array.ConvertAll(new[] {6f, 2f, 8f}, x => MakeObject("field", new Vector3(x, 0.5f), State("wheat", 60f), State("blocked", 1f)));
-        ios[0].gameObject.tag = ios[1].gameObject.tag = "Field";
+        var fields = Array.ConvertAll(new[] {6f, 2f, 8f}, x => MakeObject("field", new Vector3(x, 0.5f), State("wheat", 60f), State("blocked", 1f)));
+        fields[0].gameObject.tag = fields[1].gameObject.tag = "Field";
         var worker = Worker<Worker>(Vector3.zero);
-        Click(ios[0]);
+        Click(fields[0]);
         Play(2.8f);
         Assert.Equal(typeof(WorkingState), S(worker));
         Play(0.7f);
-        Assert.Equal("blocked", ios[0].CurrentStateData.StateName);
+        Assert.Equal("blocked", fields[0].CurrentStateData.StateName);
         Assert.Equal(typeof(IdleState), S(worker));
-        Assert.Equal("wheat", ios[1].CurrentStateData.StateName);
+        Assert.Equal("wheat", fields[1].CurrentStateData.StateName);
         Play(5f);
 
-        Assert.Equal("blocked", ios[1].CurrentStateData.StateName);
-        Assert.Equal("wheat", ios[2].CurrentStateData.StateName);
+        Assert.Equal("blocked", fields[1].CurrentStateData.StateName);
+        Assert.Equal("wheat", fields[2].CurrentStateData.StateName);
     }
 
     [Fact]
