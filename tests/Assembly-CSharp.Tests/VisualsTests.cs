@@ -267,7 +267,7 @@ public class VisualsTests : GameTest
     {
         Cam();
         var canvas = Add<Canvas>();
-        var rect = (RectTransform) Child(canvas, "dot").AddComponent<RectTransform>();
+        var rect = Child(canvas, "dot").AddComponent<RectTransform>();
         rect.gameObject.AddComponent<PointsList>().Points = new System.Collections.Generic.List<Vector3> {Vector3.zero, new Vector3(4, 0)};
         rect.gameObject.AddComponent<PointsMoveTween>();
 
