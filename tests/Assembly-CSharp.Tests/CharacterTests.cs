@@ -29,8 +29,7 @@ public class CharacterTests : GameTest
         var flyer = Character<SimpleCharacter>(2f);
         var armor = Character<LivingArmor>(4f, new Vector3(2f, 0f), new Vector3(6f, 0f));
         var golem = Character<PaperGolem>(0f, new Vector3(4f, 0f));
-        var moverGo = new GameObject("mover", typeof(InteractableObject));
-        var mover = moverGo.AddComponent<Mover>();
+        var mover = new GameObject("mover", typeof(InteractableObject)).AddComponent<Mover>();
         mover.TargetPoint = target.gameObject;
         var runner = Character<CharacterController>(10f);
         var run = runner.gameObject.AddComponent<RunByEvent>();

@@ -364,8 +364,7 @@ public class NpcTests : GameTest
         Set(moover, "objectsToFadeIn", new List<SpriteRenderer> {fadeIn});
         Set(moover, "objectsToEnable", new List<GameObject> {shown});
 
-        var maryGo = new GameObject("mary", typeof(Animator), typeof(CharacterController));
-        var mary = maryGo.AddComponent<MaryRunAndCast>();
+        var mary = new GameObject("mary", typeof(Animator), typeof(CharacterController)).AddComponent<MaryRunAndCast>();
         var image = new GameObject("image");
         Set(mary, "startPoint", Mark(0f));
         Set(mary, "castPoint", Mark(4f));
