@@ -19,7 +19,7 @@ namespace game {
         public List<InteractableObject> Ducks;
         private bool _questCompleted;
 
-        private readonly ReadOnlyDictionary<string, DucksColors> StateNameToLampColorDict =
+        private readonly ReadOnlyDictionary<string, DucksColors> StateNameToDuckColorDict =
             new ReadOnlyDictionary<string, DucksColors>(new Dictionary<string, DucksColors> {
                 { "red", DucksColors.Red },
                 { "green", DucksColors.Green },
@@ -27,7 +27,7 @@ namespace game {
             });
         
         public void Activate(string color) {
-            if (!StateNameToLampColorDict.ContainsKey(color)) {
+            if (!StateNameToDuckColorDict.ContainsKey(color)) {
                 Debug.LogError("DucksQuests:Activate - missing color");
                 return;
             }
@@ -35,8 +35,8 @@ namespace game {
             foreach (var duck in Ducks) {
                 if (duck.CurrentStateData != null) {
                     var curName = duck.CurrentStateData.StateName;
-                    if (StateNameToLampColorDict.ContainsKey(curName) && 
-                        StateNameToLampColorDict[curName] == StateNameToLampColorDict[color]) {
+                    if (StateNameToDuckColorDict.ContainsKey(curName) && 
+                        StateNameToDuckColorDict[curName] == StateNameToDuckColorDict[color]) {
                         duck.StatesApi.NextState();
                     }
                 }
