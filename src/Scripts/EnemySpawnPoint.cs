@@ -64,10 +64,7 @@ namespace game
                 return;
             }
             
-            if (_spawnCoroutine != null)
-            {
-                StopCoroutine(_spawnCoroutine);
-            }
+            StopSpawnCoroutine();
             _spawnCoroutine = StartCoroutine(SpawnPointJob());
         }
 
@@ -94,13 +91,17 @@ namespace game
 
         public void StopSpawnJob()
         {
+            StopSpawnCoroutine();
+            _spawnerStopped = true;
+        }
+
+        private void StopSpawnCoroutine()
+        {
             if (_spawnCoroutine != null)
             {
                 StopCoroutine(_spawnCoroutine);
                 if (SpawnAnimator != null) SpawnAnimator.GetComponent<AnimationCallback>().CallbackEvent.RemoveListener(SpawnEnemy);
             }
-
-            _spawnerStopped = true;
         }
 
         private void Awake()
@@ -157,12 +158,7 @@ namespace game
             }
             else
             {
-                if (_spawnCoroutine != null)
-                {
-                    StopCoroutine(_spawnCoroutine);
-                    if (SpawnAnimator != null) SpawnAnimator.GetComponent<AnimationCallback>().CallbackEvent.RemoveListener(SpawnEnemy);
-                }
-
+                StopSpawnCoroutine();
                 _activeEnemies.ForEach(e => e.MoveBackToSpawnPoint());
             }
         }
@@ -198,7 +194,6 @@ namespace game
             if (SpawnAnimator != null)
             {
                 var animationCallback = SpawnAnimator.GetComponent<AnimationCallback>().CallbackEvent;
-                animationCallback.RemoveListener(SpawnEnemy);
                 animationCallback.AddListener(SpawnEnemy);
 
                 SpawnAnimator.Play("Spawn");
